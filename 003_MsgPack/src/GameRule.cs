@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class GameRule {
+
+	public int id;
+	public float ruleValue;
+}
