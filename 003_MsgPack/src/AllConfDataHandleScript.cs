@@ -12,7 +12,7 @@ public class AllConfDataHandleScript : MonoBehaviour {
 
 	public static AllConfDataHandleScript instance;
 	[HideInInspector]
-	public static string dataKey = "YOUR_DATA_KEY";
+	public static string dataKey = "VrRunnerConfKey1";
 	[HideInInspector]
 	public static string userDataKey;
 

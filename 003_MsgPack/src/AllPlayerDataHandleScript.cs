@@ -113,8 +113,8 @@ public class AllPlayerDataHandleScript {
 	}
 
 	public void Set_playerLife(int m_value){
-		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003, null);
 		playerLife = m_value;
+		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003, null);
 	}
 
 	public void Set_gamePause(bool m_value){

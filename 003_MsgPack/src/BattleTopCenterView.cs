@@ -227,7 +227,7 @@ public class BattleTopCenterView : MonoBehaviour
         transform.FindChild("infoBar/countText").GetComponent<Text>().text = Controller.instance.energy + "";
     }
 
-    public void LifeSingleUpdate(int updateType, object arg)
+    public void LifeSingleUpdate(int updateType, object arg = null)
     {
         switch (updateType)
         {

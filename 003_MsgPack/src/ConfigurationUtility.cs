@@ -71,7 +71,9 @@ public class ConfigurationUtility
         {
             using (var Stream = new System.Security.Cryptography.CryptoStream(memoryStream, aesAlg.CreateDecryptor(), System.Security.Cryptography.CryptoStreamMode.Read))
             {
-                Stream.Read(inputdatabyte, 0, inputdatabyte.Length);
+                int offset = 0, read;
+                while ((read = Stream.Read(inputdatabyte, offset, inputdatabyte.Length - offset)) > 0)
+                    offset += read;
                 Stream.Close();
                 memoryStream.Close();
             }

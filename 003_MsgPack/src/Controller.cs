@@ -117,8 +117,8 @@ public class Controller : MonoBehaviour
 	{
 		temporaryStateList = new Dictionary<Controller.TempState, float>();
 		Init();
-		TZ_CheckInput.instance.keyCodeInput = false;
-		TZ_CheckInput.instance.touchInput = true;
+		TZ_CheckInput.instance.KeyCodeInput = false;
+		TZ_CheckInput.instance.TouchInput = true;
 		characterController = GetComponent<CharacterController>();
 		animatorManager = GetComponent<AnimatorManager>();
 		checkCollider = GetComponent<CheckCollider>();

@@ -19,7 +19,7 @@ public class HTTPGetMsg : MonoBehaviour
     /// cmds with a request in flight
     /// </summary>
     private List<string> HttpMsgsCacheList;
-    private string HttpServerIp = "http://192.168.2.66:9989";
+    public string HttpServerIp = "http://127.0.0.1:9989";
     [HideInInspector]
     public int retrytimes = 0;
     [HideInInspector]
@@ -65,7 +65,7 @@ public class HTTPGetMsg : MonoBehaviour
         www_loaded_handler handler = null;
         if (handler == null)
         {
-            url = "http://192.168.2.66:9989?cmd=10001&uuid=";
+            url = HttpServerIp + "?cmd=10001&uuid=";
             WWW www = new WWW(url);
             while (!www.isDone)
             {

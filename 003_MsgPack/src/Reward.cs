@@ -35,7 +35,7 @@ public class Reward
         else isInBag = true;
 
         JsonData jd = JsonMapper.ToObject(rewardStr_json);
-        if (!jd.Contains("type") || !jd.Contains("count"))
+        if (!jd.ContainsKey("type") || !jd.ContainsKey("count"))
         {
             throw new System.Exception("缺少字段!");
         }

@@ -27,13 +27,13 @@ public class RewardAndCost : MonoBehaviour
         // least 0. With 100 gold, count -100 passes and -101 fails.
         JsonData jd = JsonMapper.ToObject(checkReward_json);
         //缺少字段
-        if (!jd.Contains("type") || !jd.Contains("count"))
+        if (!jd.ContainsKey("type") || !jd.ContainsKey("count"))
         {
             // Missing fields return false with no alert.
             return false;
         }
 
-        if(jd.Contains("id"))
+        if(jd.ContainsKey("id"))
         {
         }
 
@@ -134,7 +134,7 @@ public class RewardAndCost : MonoBehaviour
 
         JsonData jd = JsonMapper.ToObject(reward.rewardStr_json);
         //缺少字段
-        if (jd.Contains("type") && !jd.Contains("count"))
+        if (jd.ContainsKey("type") && !jd.ContainsKey("count"))
         {
             return null;
         }
