@@ -1,5 +1,6 @@
 // The game's prefabs, built in code: each holds only the components and children its scripts use.
 // Roads are 40 long with their top at y 0 (lanes x = -2, 0, 2); the portal's origin is 8 below the road.
+// Tags, layers and collider sizes follow the rays and triggers of CheckCollider and the monster scripts.
 using UnityEngine;
 
 namespace Example
@@ -105,11 +106,11 @@ namespace Example
 			return go;
 		}
 
-		// The floor (its transform at the top, as GetGroundHigh reads it) and, on each side, a 2-high edge
-		// for the side rays, or a wall 1 beside the outer lane for wall runs.
+		// The floor (its transform at y 0, which GetGroundHigh reads) and, on each side, a 2-high edge for
+		// the side rays, or a wall 1 beside the outer lane for wall runs.
 		static GameObject Road(bool walls)
 		{
-			GameObject go = Box(null, walls ? "road_wall" : "road", "GroundNoM", "Ground", new Vector3(0f, -0.45f, 20f), new Vector3(7f, 1f, 40f), false);
+			GameObject go = Box(null, walls ? "road_wall" : "road", "GroundNoM", "Ground", new Vector3(0f, -0.5f, 20f), new Vector3(7f, 1f, 40f), false);
 			foreach (int side in new[] { -1, 1 })
 			{
 				GameObject b = walls
@@ -128,7 +129,7 @@ namespace Example
 			door.transform.localPosition = new Vector3(0f, 8f, 0f);
 			door.AddComponent<Item>().typeItem = Item.TypeItem.portal;
 			Transform tunnel = Child(go.transform, "tunnel", Vector3.zero).transform;
-			Box(tunnel, "floor", "GroundNoM", "Ground", new Vector3(0f, -0.45f, 97.8f), new Vector3(7f, 1f, 195.6f), false)
+			Box(tunnel, "floor", "GroundNoM", "Ground", new Vector3(0f, -0.5f, 97.8f), new Vector3(7f, 1f, 195.6f), false)
 				.transform.localPosition = new Vector3(0f, 8f, 0f);
 			for (int i = 1; i <= 9; i++)
 				Pickup(tunnel, "Coin" + i, Item.TypeItem.gold).transform.localPosition = new Vector3(0f, 8f, 20f * i);

@@ -23,9 +23,9 @@ namespace Example
 				Application.persistentDataPath = dataDir;
 			Scenes.Register();
 			Engine.LoadScene("Loding");
-			while (PCVeiwManager.instance == null || !PCVeiwManager.instance.viewList["MainStage"].activeSelf)
+			for (int i = 0; i < 3600 && (PCVeiwManager.instance == null || !PCVeiwManager.instance.viewList["MainStage"].activeSelf); i++)
 				Step(1);
-			Step(100);
+			Step(120);
 		}
 
 		public static void Step(int frames)

@@ -139,10 +139,9 @@ namespace Example
 			managers.AddComponent<TZ_CheckInput>();
 			TZ_MusicManager music = managers.AddComponent<TZ_MusicManager>();
 			music.audiosourceObj = Resources.Load<GameObject>("Audio/AudioObj").GetComponent<AudioSource>();
-			foreach (string se in new[] { "se_pickItem", "se_collision", "se_move", "se_hit", "se_revive" })
-				music.audioclips.Add(AudioClip.Create(se, 22050, 1, 44100, false));
-			foreach (string m in new[] { "m_mainmenu", "m_bgm1" })
-				music.musicaudioclips.Add(AudioClip.Create(m, 44100 * 60, 1, 44100, false));
+			// The game plays its music through Play and PlayFadeAll too, which look in the sound list.
+			foreach (string se in new[] { "se_pickItem", "se_collision", "se_move", "se_hit", "se_revive", "m_mainmenu", "m_bgm1" })
+				music.audioclips.Add(AudioClip.Create(se, se.StartsWith("m_") ? 44100 * 60 : 22050, 1, 44100, false));
 			managers.AddComponent<AllConfDataHandleScript>();
 			SceneCreateScript create = managers.AddComponent<SceneCreateScript>();
 			create.scene_Transform = scenePart;

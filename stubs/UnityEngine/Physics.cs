@@ -42,6 +42,7 @@ namespace UnityEngine
         public float height = 2f;
         public float radius = 0.5f;
         public float stepOffset = 0.3f;
+        public float skinWidth = 0.08f;
         public bool isGrounded { get; private set; }
 
         internal override void GetBox(out Vector3 min, out Vector3 max)
@@ -52,13 +53,13 @@ namespace UnityEngine
             max = c + half;
         }
 
-        // Moves by motion; when moving down, the feet land on the highest non-trigger box top that
-        // lies between the new feet and a step above the old feet.
+        // Moves by motion; when moving down, the feet (the skin below the capsule) land on the highest
+        // non-trigger box top that lies between the new feet and a step above the old feet.
         public void Move(Vector3 motion)
         {
             Vector3 min, max;
             GetBox(out min, out max);
-            float feet0 = min.y;
+            float feet0 = min.y - skinWidth;
             transform.position = transform.position + motion;
             isGrounded = false;
             if (motion.y > 0)
