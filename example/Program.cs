@@ -16,7 +16,8 @@ namespace Example
 	{
 		public static bool pace = true;
 
-		public static void Boot(string dataDir)
+		/// <summary>Boots into the main menu; shown runs when the menu first shows, before the logo fades.</summary>
+		public static void Boot(string dataDir, Action shown = null)
 		{
 			Engine.Reset();
 			if (dataDir != null)
@@ -25,6 +26,8 @@ namespace Example
 			Engine.LoadScene("Loding");
 			for (int i = 0; i < 3600 && (PCVeiwManager.instance == null || !PCVeiwManager.instance.viewList["MainStage"].activeSelf); i++)
 				Step(1);
+			if (shown != null)
+				shown();
 			Step(120);
 		}
 
@@ -105,6 +108,9 @@ namespace Example
 			StringBuilder sb = new StringBuilder();
 			if (PCVeiwManager.instance != null)
 			{
+				Transform logo = PCVeiwManager.instance.transform.Find("Logo");
+				if (logo != null && logo.gameObject.activeSelf)
+					sb.AppendLine("[Logo] alpha=" + logo.GetComponent<Image>().color.a.ToString("0.00"));
 				foreach (KeyValuePair<string, GameObject> view in PCVeiwManager.instance.viewList)
 				{
 					if (!view.Value.activeInHierarchy)
@@ -160,7 +166,7 @@ namespace Example
 				else if (args[i] == "--http")
 					Scenes.http = args[i + 1];
 			}
-			Game.Boot(data);
+			Game.Boot(data, () => Console.Write(Game.Screen()));
 			Console.Write(Game.Screen());
 			string line;
 			while ((line = Console.ReadLine()) != null)
