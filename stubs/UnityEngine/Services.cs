@@ -226,7 +226,9 @@ namespace UnityEngine
                 if (Directory.Exists(dir))
                     foreach (string f in Directory.GetFiles(dir, name + ".*"))
                         if (!f.EndsWith(".meta")) return new TextAsset(File.ReadAllText(f)) { name = name };
-                return null;
+                // Art lives under Texture/: an untyped load there gives the texture placeholder.
+                if (type == typeof(TextAsset) || !path.StartsWith("Texture/")) return null;
+                type = typeof(Texture);
             }
             string key = type.Name + ":" + path;
             if (!art.TryGetValue(key, out Object o))
