@@ -643,7 +643,7 @@ namespace MusicManagera
                     {
                         playingAudioPool[i].GetComponent<TZ_AudioSourceObj>().isVolumeFade = true;
                         playingAudioPool[i].GetComponent<TZ_AudioSourceObj>().isVolumeRecover = false;
-                        playingAudioPool[i].GetComponent<TZ_AudioSourceObj>().isVolumeRecover = true;
+                        playingAudioPool[i].GetComponent<TZ_AudioSourceObj>().isFadeAndRecover = true;
                         recoverpool.recoveAudioPool.Add(playingAudioPool[i]);
                     }
                 }
@@ -652,7 +652,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
-                temp.GetComponent<TZ_AudioSourceObj>().isVolumeRecover = true;
+                temp.GetComponent<TZ_AudioSourceObj>().isFadeAndRecover = true;
                 playingAudioPool.Add(temp);
 
                 recoverpool.playAudioPool = temp;
