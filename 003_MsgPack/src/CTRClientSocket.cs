@@ -100,7 +100,7 @@ public class CTRClientSocket
 			{
 				m_client = client_temp;
 				ListenThreadExitFlag = false;	
-				ListenThread = new Thread(ListenStart);
+				ListenThread = new Thread(() => { try { ListenStart(); } catch (Exception e) { Debug.Log("listen thread ended: " + e.Message); } });
 				ListenThread.Start();
 				Debug.Log ("Connected successfully  aaa");
 			} 

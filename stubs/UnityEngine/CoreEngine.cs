@@ -112,6 +112,9 @@ namespace UnityEngine
             if (quitRequested) return;
             quitRequested = true;
             SendApplicationMessage("OnApplicationQuit", null);
+            // Then, as in Unity, every object is destroyed (OnDisable, OnDestroy: the game's socket closes).
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && go.transform.parent == null) DestroyNow(go);
         }
 
         public static void SendApplicationMessage(string name, object arg)
