@@ -114,7 +114,7 @@ namespace Example
 			foreach (int side in new[] { -1, 1 })
 			{
 				GameObject b = walls
-					? Box(go.transform, side < 0 ? "wallL" : "wallR", "Untagged", "Wall", new Vector3(0f, 3f, 20f), new Vector3(0.5f, 6f, 40f), false)
+					? Box(go.transform, side < 0 ? "wallL" : "wallR", "Untagged", "Wall", new Vector3(0f, 5f, 20f), new Vector3(0.5f, 10f, 40f), false)
 					: Box(go.transform, side < 0 ? "edgeL" : "edgeR", "Ground", "Ground", new Vector3(0f, 1f, 20f), new Vector3(0.5f, 2f, 40f), false);
 				b.transform.localPosition = new Vector3(side * (walls ? 3.25f : 3.75f), 0f, 0f);
 			}

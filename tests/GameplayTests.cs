@@ -77,27 +77,28 @@ public class GameplayTests
 		Press("RIGHT");
 		Assert.True(P.isRightWall);
 		Assert.Equal(2.65f, P.move_X, 3);
-		RunTo(202.5f);
-		Assert.InRange(Y, 1, 2);
+		RunTo(205);
+		Assert.Equal(3f, Y, 1);
 		Press("UP");
 		Engine.Step(1);
 		Assert.False(P.isRightWall);
 		Assert.Equal(2f, P.move_X, 3);
 		Assert.Equal(State.stateJumpUp, Anim);
 
-		// Back on the wall from the air, up at WALL_HIGH: its three coins are taken there, until
-		// the wall time (2 s after leaving it) runs out.
-		RunTo(205);
+		// Back on the wall from the top of that jump, up at WALL_HIGH: its three coins are taken
+		// there, until the wall time (2 s after leaving it) runs out.
+		for (float y = -1; Y > y; Engine.Step(1))
+			y = Y;
+		Assert.True(Y > 5.5f);
 		Press("RIGHT");
+		Assert.True(P.isRightWall);
 		RunTo(225);
 		Assert.True(P.isRightWall);
 		Assert.Equal(3f, Y, 1);
 		Assert.Equal(3, D.getGoldNum);
-		RunTo(229);
+		RunTo(234);
 		Assert.False(P.isRightWall);
 		Assert.Equal(2f, P.move_X, 3);
-
-		RunTo(234);
 		Press("RIGHT");
 		Assert.True(P.isRightWall);
 		RunTo(236);
@@ -188,13 +189,12 @@ public class GameplayTests
 		Assert.True(P.temporaryStateList.ContainsKey(Controller.TempState.jumpDouble));
 		Assert.True(Shown(P.transform, "effect_doubleJump"));
 
-		// Alchemy (320): the monsters at 332 and 336 become gold bags. Only the flying one's is
-		// checked: Controller.Alchemy counts flying monsters from bag 0 again, so the ground
-		// one's bag is taken back for it (a fault reported, not fixed here).
+		// Alchemy (320): the ground monster at 332 and the flying one at 336 each leave a gold bag.
 		RunTo(322);
 		Assert.True(P.temporaryStateList.ContainsKey(Controller.TempState.alchemy));
-		Assert.Contains(Parts(P.transform.parent.Find("TempGameObj"), "prop_goldbag(Clone)"),
-			b => Mathf.Abs(b.position.x - 2) < 0.01f && b.position.z > 330 && b.position.z < 340);
+		List<Transform> bags = Parts(P.transform.parent.Find("TempGameObj"), "prop_goldbag(Clone)");
+		Assert.Contains(bags, b => Mathf.Abs(b.position.x) < 0.01f && b.position.z > 330 && b.position.z < 334);
+		Assert.Contains(bags, b => Mathf.Abs(b.position.x - 2) < 0.01f && b.position.z > 334 && b.position.z < 338);
 		Press("UP");
 		Engine.Step(20);
 		Press("UP"); // the second jump in the air

@@ -995,7 +995,6 @@ public class Controller : MonoBehaviour
 	{
 
 		int effIndex = 0;
-		int effFIndex = 0;
 		while(temporaryStateList.ContainsKey(TempState.fire) && temporaryStateList[TempState.fire] > 0)
 		{
 			if(AllPlayerDataHandleScript.instance.gamePause == false)
@@ -1023,9 +1022,9 @@ public class Controller : MonoBehaviour
 				}
 				for(int i = 0; i < flyMonsters.Count; i++)
 				{
-					if(effFIndex < effFire.Count)
+					if(effIndex < effFire.Count)
 					{
-						effFire[effFIndex].transform.position = new Vector3(flyMonsters[i].transform.position.x,flyMonsters[i].transform.position.y-3,flyMonsters[i].transform.position.z);
+						effFire[effIndex].transform.position = new Vector3(flyMonsters[i].transform.position.x,flyMonsters[i].transform.position.y-3,flyMonsters[i].transform.position.z);
 					}
 					else
 					{
@@ -1036,7 +1035,7 @@ public class Controller : MonoBehaviour
 					}
 					flyMonsters[i].GetComponent<FlyMonsterControl>().Dead();
 
-					effFIndex ++;
+					effIndex ++;
 				}
 				temporaryStateList[TempState.fire] -= 1*Time.deltaTime;
 			}
@@ -1082,7 +1081,6 @@ public class Controller : MonoBehaviour
 	IEnumerator Alchemy()
 	{
 		int goldIndex = 0;
-		int goldFIndex = 0;
 		while(temporaryStateList.ContainsKey(TempState.alchemy) && temporaryStateList[TempState.alchemy] > 0)
 		{
 			if(AllPlayerDataHandleScript.instance.gamePause == false)
@@ -1119,9 +1117,9 @@ public class Controller : MonoBehaviour
 				{
 					if(flyMonsters[i].GetComponent<FlyMonsterControl>().isInit == true)
 					{
-						if(goldFIndex < golds.Count)
+						if(goldIndex < golds.Count)
 						{
-							golds[goldFIndex].transform.position = new Vector3(flyMonsters[i].transform.position.x,flyMonsters[i].transform.position.y-2 , flyMonsters[i].transform.position.z);
+							golds[goldIndex].transform.position = new Vector3(flyMonsters[i].transform.position.x,flyMonsters[i].transform.position.y-2 , flyMonsters[i].transform.position.z);
 						}
 						else
 						{
@@ -1138,7 +1136,7 @@ public class Controller : MonoBehaviour
 						Resources.UnloadAsset(eff);
 						flyMonsters[i].GetComponent<FlyMonsterControl>().Dead();
 					}
-					goldFIndex ++;
+					goldIndex ++;
 				}
 				temporaryStateList[TempState.alchemy] -= 1*Time.deltaTime;
 			}
