@@ -96,7 +96,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public float distance;
-        public Vector3 point;
         public Collider collider;
         public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
@@ -104,7 +103,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         int mask;
-        public int value { get { return mask; } set { mask = value; } }
         public static implicit operator int(LayerMask m) { return m.mask; }
         public static implicit operator LayerMask(int i) { return new LayerMask { mask = i }; }
 
@@ -146,7 +144,6 @@ namespace UnityEngine
                 {
                     best = t;
                     hitInfo.distance = t;
-                    hitInfo.point = origin + d * t;
                     hitInfo.collider = c;
                 }
             }

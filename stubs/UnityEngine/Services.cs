@@ -26,8 +26,7 @@ namespace UnityEngine
 
     public struct Touch
     {
-        public int fingerId;
-        public Vector2 position, deltaPosition;
+        public Vector2 position;
         public TouchPhase phase;
     }
 
@@ -81,7 +80,6 @@ namespace UnityEngine
         // Receives every line when set; otherwise lines go to standard error.
         public static Action<string> logHandler;
         public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-        public static void LogWarning(object message) { Write("Warning: " + message); }
         public static void LogError(object message) { Write("Error: " + message); }
         public static void LogException(Exception e) { Write("Exception: " + e); }
         static void Write(string line)
@@ -129,7 +127,7 @@ namespace UnityEngine
         }
     }
 
-    // Kept as JSON (key -> "i:", "f:" or "s:" + value) in persistentDataPath/playerprefs.txt.
+    // Kept as JSON (key -> "i:" or "s:" + value) in persistentDataPath/playerprefs.txt.
     public static class PlayerPrefs
     {
         static Dictionary<string, string> data;
@@ -158,17 +156,10 @@ namespace UnityEngine
             string v = Get(key, "i:");
             return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
         }
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v = Get(key, "f:");
-            return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-        }
         public static string GetString(string key, string defaultValue = "") { return Get(key, "s:") ?? defaultValue; }
         public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
         public static bool HasKey(string key) { return D.ContainsKey(key); }
-        public static void DeleteKey(string key) { D.Remove(key); Save(); }
         public static void DeleteAll() { D.Clear(); Save(); }
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(D)); }
     }
@@ -201,10 +192,9 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; internal set; }
-        public Rect rect { get; internal set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 
@@ -233,7 +223,7 @@ namespace UnityEngine
             string key = type.Name + ":" + path;
             if (!art.TryGetValue(key, out Object o))
             {
-                if (type == typeof(Sprite)) o = new Sprite { texture = new Texture2D(1, 1) { name = name }, rect = new Rect(0, 0, 1, 1) };
+                if (type == typeof(Sprite)) o = new Sprite { texture = new Texture2D(1, 1) { name = name } };
                 else if (type == typeof(Texture) || type == typeof(Texture2D)) o = new Texture2D(1, 1);
                 else return null;
                 o.name = name;

@@ -35,7 +35,6 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData
     {
-        public Vector2 position;
         public Vector2 delta;
     }
 
