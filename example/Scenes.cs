@@ -18,16 +18,19 @@ namespace Example
 		public static void Register()
 		{
 			Prefabs.Register();
-			Engine.RegisterPrefab("Audio/AudioObj", () =>
-			{
-				GameObject go = new GameObject("AudioObj");
-				go.tag = "sound";
-				go.AddComponent<AudioSource>();
-				go.AddComponent<TZ_AudioSourceObj>();
-				return go;
-			});
+			Engine.RegisterPrefab("Audio/AudioObj", AudioObj);
 			Engine.RegisterScene("Loding", () => new GameObject("Loding").AddComponent<Loding>());
 			Engine.RegisterScene("GameScene", BuildGameScene);
+		}
+
+		/// <summary>The sound prefab TZ_MusicManager copies: tagged "sound", with AudioSource and TZ_AudioSourceObj.</summary>
+		public static GameObject AudioObj()
+		{
+			GameObject go = new GameObject("AudioObj");
+			go.tag = "sound";
+			go.AddComponent<AudioSource>();
+			go.AddComponent<TZ_AudioSourceObj>();
+			return go;
 		}
 
 		/// <summary>A child under parent, made along a path such as "a/b/c" (existing parts are reused).</summary>

@@ -18,14 +18,7 @@ public class MusicManagerTests
 		TZ_MusicManager.fadeAndRecoverList.Clear();
 		TZ_MusicManager.waitingDestoryObjList.Clear();
 		TZ_MusicManager.IsSoundClose = TZ_MusicManager.IsMusicClose = false;
-		Engine.RegisterPrefab("Audio/AudioObj", () =>
-		{
-			GameObject a = new GameObject("AudioObj");
-			a.tag = "sound";
-			a.AddComponent<AudioSource>();
-			a.AddComponent<TZ_AudioSourceObj>();
-			return a;
-		});
+		Engine.RegisterPrefab("Audio/AudioObj", Example.Scenes.AudioObj);
 		GameObject go = new GameObject("Music");
 		go.SetActive(false);
 		TZ_MusicManager m = go.AddComponent<TZ_MusicManager>();
