@@ -65,6 +65,18 @@ public class MusicManagerTests
 		Assert.False(m.isPlaying);
 		TZ_MusicManager.PlayMusic("jingle", true);
 		Assert.Equal(0f, Sources("jingle").Single().volume);
+		// The other music forms heed it too: no resume, no fade-in, a silent new source.
+		TZ_MusicManager.PlayMusic("tune", true, false);
+		Assert.False(m.isPlaying);
+		TZ_MusicManager.DestroyMusic("jingle");
+		Engine.Step();
+		TZ_MusicManager.PlayMusicFade("jingle", true);
+		Engine.Step(60);
+		Assert.Equal(0f, Sources("jingle").Single().volume);
+		TZ_MusicManager.DestroyMusic("jingle");
+		Engine.Step();
+		TZ_MusicManager.PlayMusic("jingle", true, false);
+		Assert.Equal(0f, Sources("jingle").Single().volume);
 
 		// A new start reads the settings at Awake.
 		Host(dir);
@@ -185,6 +197,49 @@ public class MusicManagerTests
 		() => TZ_MusicManager.PlayFadeAndRecoverAll("beep", false),
 		() => TZ_MusicManager.PlayFadeAndRecoverAll("beep", false, false),
 	};
+
+	// Every sound form but the two-argument Play, which plays nothing while sound is closed.
+	static readonly Action[] forms = fades.Concat(new Action[]
+	{
+		() => TZ_MusicManager.Play("beep", false, false),
+		() => TZ_MusicManager.Play("beep", new GameObject("owner"), false),
+		() => TZ_MusicManager.PlaySequence("beep", false),
+		() => TZ_MusicManager.PlaySequenceTimes("beep", 1, false),
+	}).ToArray();
+
+	[Fact]
+	public void EverySoundFormFollowsTheCloseSettingAndTheGlobalVolume()
+	{
+		foreach (Action form in forms)
+		{
+			Host();
+			TZ_MusicManager.CloseSound();
+			TZ_MusicManager.GlobalSoundVolume = 0.5f;
+			form();
+			AudioSource s = Sources("beep").Single();
+			Assert.Equal(0f, s.volume);
+			TZ_MusicManager.GlobalSoundVolume = 0.7f;
+			Assert.Equal(0f, s.volume);
+			TZ_MusicManager.UnCloseSound();
+			Assert.Equal(0.7f, s.volume);
+			Engine.Step(33);
+			form();
+			Assert.Equal(0.7f, Sources("beep").Single().volume);
+		}
+
+		// A faded sound comes back up to the global volume, and not at all while sound is closed.
+		Host();
+		TZ_MusicManager.GlobalSoundVolume = 0.5f;
+		TZ_MusicManager.Play("loop", true);
+		AudioSource loop = Sources("loop").Single();
+		TZ_MusicManager.PlayFadeAndRecover("beep", "loop", false);
+		Engine.Step(400);
+		Assert.Equal(0.5f, loop.volume, 2);
+		TZ_MusicManager.CloseSound();
+		TZ_MusicManager.PlayFadeAndRecover("beep", "loop", false);
+		Engine.Step(100);
+		Assert.Equal(0f, loop.volume);
+	}
 
 	// "loop" is faded by every form, "hum" only by the All forms; the Recover forms bring them back
 	// once the new (play-once) sound has ended.

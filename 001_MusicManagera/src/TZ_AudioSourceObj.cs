@@ -105,9 +105,13 @@ public class TZ_AudioSourceObj : MonoBehaviour {
         if (isVolumeRecover)
         {
 
-            if (GetComponent<AudioSource>().volume < 1)
+            // Back up to the global volume of its kind, or none while that kind is closed.
+            float volume = TZ_MusicManager.playingMusicPool.Contains(GetComponent<AudioSource>())
+                ? (TZ_MusicManager.IsMusicClose ? 0 : TZ_MusicManager.GlobalMusicVolume)
+                : (TZ_MusicManager.IsSoundClose ? 0 : TZ_MusicManager.GlobalSoundVolume);
+            if (GetComponent<AudioSource>().volume < volume)
                 GetComponent<AudioSource>().volume += 0.1f * Time.deltaTime;
-            if (GetComponent<AudioSource>().volume >= 1)
+            if (GetComponent<AudioSource>().volume >= volume)
                 isVolumeRecover = false;
 
         }

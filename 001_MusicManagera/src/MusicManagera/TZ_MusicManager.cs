@@ -281,7 +281,7 @@ namespace MusicManagera
                 temp.gameObject.name = "AudioObj:" + soundID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
-                temp.GetComponent<AudioSource>().volume = globalSoundVolume;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 playingAudioPool.Add(temp);
             }
         }
@@ -304,7 +304,8 @@ namespace MusicManagera
                 {
                     if (playingMusicPool[i].name.Contains(soundID))
                     {
-                        playingMusicPool[i].Play();
+                        if (!IsMusicClose)
+                            playingMusicPool[i].Play();
                         return;
                     }
                 }
@@ -323,7 +324,7 @@ namespace MusicManagera
                 temp.gameObject.name = "AudioObj:" + soundID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
-                temp.GetComponent<AudioSource>().volume = globalMusicVolume;
+                temp.GetComponent<AudioSource>().volume = IsMusicClose ? 0 : globalMusicVolume;
                 playingMusicPool.Add(temp);
             }
         }
@@ -358,6 +359,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + soundID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 playingAudioPool.Add(temp);
 
                 destorygameobj.AddComponent<TZ_WaitingDetoryAudioObj>();
@@ -407,6 +409,7 @@ namespace MusicManagera
                     AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                     temp.gameObject.name = "AudioObj:" + soundID;
                     temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                    temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                     playingAudioPool.Add(temp);
                 }
             }
@@ -452,6 +455,7 @@ namespace MusicManagera
                     AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                     temp.gameObject.name = "AudioObj:" + soundID;
                     temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                    temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                     playingAudioPool.Add(temp);
                 }
             }
@@ -493,6 +497,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 playingAudioPool.Add(temp);
             }
         }
@@ -534,6 +539,7 @@ namespace MusicManagera
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 playingAudioPool.Add(temp);
             }
         }
@@ -570,6 +576,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 playingAudioPool.Add(temp);
             }
         }
@@ -607,6 +614,7 @@ namespace MusicManagera
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 playingAudioPool.Add(temp);
             }
         }
@@ -652,6 +660,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 temp.GetComponent<TZ_AudioSourceObj>().isFadeAndRecover = true;
                 playingAudioPool.Add(temp);
 
@@ -702,6 +711,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isFadeAndRecover = true;
                 playingAudioPool.Add(temp);
@@ -748,6 +758,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 temp.GetComponent<TZ_AudioSourceObj>().isFadeAndRecover = true;
                 playingAudioPool.Add(temp);
 
@@ -794,6 +805,7 @@ namespace MusicManagera
                 AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
+                temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isFadeAndRecover = true;
                 playingAudioPool.Add(temp);
@@ -837,7 +849,7 @@ namespace MusicManagera
             {
                 globalSoundVolume = value;
                 for (int i = 0; i < playingAudioPool.Count; i++)
-                    playingAudioPool[i].volume = globalSoundVolume;
+                    playingAudioPool[i].volume = IsSoundClose ? 0 : globalSoundVolume;
             }
         }
 
