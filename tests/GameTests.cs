@@ -135,6 +135,8 @@ public class GameTests
 	{
 		string dir = Boot.Game();
 		string file = Path.Combine(dir, "userdata.conf");
+		Assert.Contains("\"ladderId\":1,", PlayerPrefs.GetString("data.jigong")); // saved whole at the first start
+		Assert.Contains("\"surplusRefresh\":5,", PlayerPrefs.GetString("data.jigong"));
 		AllPlayerDataHandleScript saved = new AllPlayerDataHandleScript();
 		foreach (string message in new[] { "OnApplicationPause", "OnApplicationFocus" })
 		{
@@ -167,6 +169,7 @@ public class GameTests
 		Game.Command("r");
 		Assert.Equal(10f, AllPlayerDataHandleScript.instance.speed);
 
+		Player.UseTempStata(Controller.TempState.jumpDouble, 10);
 		AllPlayerDataHandleScript.instance.Set_playerLife(0);
 		Engine.Step(2);
 		Assert.True(View("Relive").activeSelf);
@@ -174,5 +177,8 @@ public class GameTests
 		Assert.False(View("Relive").activeSelf);
 		Assert.Equal(3, AllPlayerDataHandleScript.instance.playerLife);
 		Assert.True(Player.transform.Find("effect_shield").gameObject.activeSelf);
+		// The double jump ends with the life it came with.
+		Assert.False(Player.temporaryStateList.ContainsKey(Controller.TempState.jumpDouble));
+		Assert.False(Player.transform.Find("effect_doubleJump").gameObject.activeSelf);
 	}
 }

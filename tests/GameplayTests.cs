@@ -137,6 +137,9 @@ public class GameplayTests
 		Assert.True(Near(new Vector3(0, -8, 600), portal.position));
 		Assert.Equal(3, S.gameProgress); // the next road is read, but waits for the portal
 		Assert.DoesNotContain(roads, r => r.position.z > 600);
+		S.StartSetScenePosition(); // a streaming pass now places the next road's start, hidden
+		Engine.Step(1);
+		Assert.Contains(roads, r => Mathf.Abs(r.position.z - 795.6f) < 0.01f && r.position.y > 900);
 
 		RunTo(601);
 		Assert.True(D.onPortal);
@@ -222,10 +225,39 @@ public class GameplayTests
 		RunTo(476);
 		Assert.Equal(24f, D.speed);
 		Assert.Equal(State.stateSprint, Anim);
-		Engine.Step(245); // FLY_TIME
+		P.Sprint(D.normalspeed * 2, P.timeSprint); // again while it runs: still one sprint
+		float z = Z;
+		Engine.Step(1);
+		Assert.Equal(0.4f, Z - z, 2);
+		Engine.Step(244); // FLY_TIME
 		Assert.Equal(D.normalspeed, D.speed);
 		Assert.Equal(State.stateRun, Anim);
 		Assert.Equal(3, D.playerLife);
+	}
+
+	[Fact]
+	public void AGroundMonsterLungesFromTheNextLaneThenRunsOn()
+	{
+		Start();
+		To(100, 2);
+		MonsterAnimator m = S.obsAndPropObj["monster_land"].Select(o => o.GetComponent<MonsterAnimator>())
+			.Single(a => Mathf.Abs(a.transform.position.x) < 0.5f && a.transform.position.z > 100 && a.transform.position.z < 113);
+		for (int i = 0; i < 120 && m.monsterAnimatorState != MonsterAnimator.MonsterAnimatorState.stateLandAttack; i++)
+			Engine.Step(1);
+		Assert.Equal(MonsterAnimator.MonsterAnimatorState.stateLandAttack, m.monsterAnimatorState);
+		Engine.Step(40); // past the end of its attack clip
+		Assert.Equal(MonsterAnimator.MonsterAnimatorState.stateLandRun, m.monsterAnimatorState);
+	}
+
+	[Fact]
+	public void ARoadLoadsWithoutObstaclesWhenNoLayoutFitsThePlayersLevel()
+	{
+		string dir = Boot.Game();
+		D.playerData.Set_level(100); // past every layout's maxLevel
+		Game.Command("quit");
+		Boot.Game(dir);
+		Assert.Contains(Parts(S.scene_Transform, "road(Clone)"), r => r.position.z > 100 && r.position.y == 0);
+		Assert.DoesNotContain(S.obsAndPropObj["prop_coin"], c => c.transform.position.z > 0 && c.transform.position.z < 250);
 	}
 
 	[Fact]

@@ -272,6 +272,7 @@ public class Controller : MonoBehaviour
 		//Dead
 		StopCoroutine("Fire");
 		StopCoroutine("JumpDouble");
+		temporaryStateList.Remove(TempState.jumpDouble);
 		StopCoroutine("Alchemy");
 		animatorManager.animationHandle = animatorManager.Dead;
 		GameOver();
@@ -746,7 +747,7 @@ public class Controller : MonoBehaviour
 		AllPlayerDataHandleScript.instance.Set_speed(speed);
 		timeSprint = time;
 		canRayCheck = false;
-		StartCoroutine(CancelSprint());
+		StartCoroutine("CancelSprint");
 	}
 
 	IEnumerator CancelSprint()
@@ -809,6 +810,8 @@ public class Controller : MonoBehaviour
 		
 		StopCoroutine("CancleSuperJump");
 		StopCoroutine("JumpDouble");
+		temporaryStateList.Remove(TempState.jumpDouble);
+		transform.FindChild ( "effect_doubleJump" ).gameObject.SetActive ( false );
 
 		gravity = 20;
 
@@ -1133,7 +1136,6 @@ public class Controller : MonoBehaviour
 						eff.transform.SetParent(transform.parent);
 						eff.transform.position = flyMonsters[i].transform.position;
 						Destroy(eff,3);
-						Resources.UnloadAsset(eff);
 						flyMonsters[i].GetComponent<FlyMonsterControl>().Dead();
 					}
 					goldIndex ++;

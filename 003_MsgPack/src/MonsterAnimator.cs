@@ -136,13 +136,12 @@ public class MonsterAnimator : MonoBehaviour
             monsterAnimatorState = MonsterAnimatorState.stateLandAttack;
             monsterAnimator.Play("Land_Atk");
             monsterControl.AtkJudge();
-            
-			if(monsterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Land_Atk"))
+		}
+		if(monsterAnimator.GetCurrentAnimatorStateInfo(0).IsName("Land_Atk"))
+		{
+			if(monsterAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.95f)
 			{
-				if(monsterAnimator.GetCurrentAnimatorStateInfo(0).normalizedTime > 0.95f)
-				{
-					monsterAnimationHandle = LandRun;
-				}
+				monsterAnimationHandle = LandRun;
 			}
 		}
 	}

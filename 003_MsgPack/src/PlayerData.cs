@@ -121,7 +121,6 @@ public class PlayerData {
 		Set_hasFirstTopUp (false);
 		Set_multipleRefresh (2);
 		Set_equipmentTickets (0);
-		Set_maxScore (0);
 		Set_maxComco (0);
 		Set_ladderId (1);
 		Set_scoreLevelAdd (0);
@@ -130,6 +129,7 @@ public class PlayerData {
 		Set_unionId (0);
 		Set_openBoxHistoryNum (false);
 		Set_surplusRefresh (5);
+		Set_maxScore (0);
 	}
 	public void Set_playerID(int m_value)
 	{

@@ -193,8 +193,10 @@ public class SceneCreateScript : MonoBehaviour {
 				obj = 0;
 			}
 			int count = cur.Count;
-			whichObs = count == 1?cur[0].id:cur[obj].id;
-			theObsPart.AddRange(AllConfDataHandleScript.instance.GetDicitonaryData("TheObsPart",whichObs)as List<TheScenePart>);
+			if(count != 0){
+				whichObs = count == 1?cur[0].id:cur[obj].id;
+				theObsPart.AddRange(AllConfDataHandleScript.instance.GetDicitonaryData("TheObsPart",whichObs)as List<TheScenePart>);
+			}
 			cur = null;
 		}
 
@@ -233,7 +235,7 @@ public class SceneCreateScript : MonoBehaviour {
 						}
 						if(!isShowPortal){//如果不是显示状态，那么就需要。默认跑的场景，障碍都是要显示的
 							nextRoadObj.Add(dicObj[partList[m_num].name][i]);
-							nextRoadObj[nextRoadObj.Count-1].transform.position=UnshowPos;
+							nextRoadObj[nextRoadObj.Count-1].transform.position+=UnshowPos;
 						}
 
 						m_have=true;
@@ -254,7 +256,7 @@ public class SceneCreateScript : MonoBehaviour {
 
 					if(!isShowPortal){
 						nextRoadObj.Add(dicObj[partList[m_num].name][dicObj[partList[m_num].name].Count-1]);
-						nextRoadObj[nextRoadObj.Count-1].transform.position=UnshowPos;
+						nextRoadObj[nextRoadObj.Count-1].transform.position+=UnshowPos;
 					}
 					m_obj=null;
 					m_go=null;

@@ -247,7 +247,6 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public static void UnloadAsset(Object asset) { }
         internal static void Reset() { art.Clear(); }
     }
 
