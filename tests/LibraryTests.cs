@@ -160,6 +160,9 @@ public class LibraryTests
 		// An array of KeyValuePair is a map too.
 		map = (Dictionary<object, object>)bp.Unpack(bp.Pack(new[] { new KeyValuePair<int, bool>(4, true) }));
 		Assert.Equal(true, map[4]);
+		// A string, alone or inside a map, comes back as its UTF-8 raw bytes.
+		map = (Dictionary<object, object>)bp.Unpack(bp.Pack(new Hashtable { { 1, "é" } }));
+		Assert.Equal(Encoding.UTF8.GetBytes("é"), map[1]);
 
 		// Pack(Stream) writes at the stream's position and leaves it open.
 		MemoryStream strm = new MemoryStream();
@@ -169,6 +172,7 @@ public class LibraryTests
 		Assert.Equal(1, bp.Unpack(strm.ToArray(), 1, 1));
 
 		Assert.Throws<NotSupportedException>(() => bp.Pack('c'));
+		Assert.Throws<NotSupportedException>(() => bp.Pack(new object[] { new Version() }));
 		Assert.Throws<FormatException>(() => bp.Unpack(new byte[0]));
 		Assert.Throws<FormatException>(() => bp.Unpack(new byte[] { 0x92, 1 }));
 	}
@@ -241,10 +245,9 @@ public class LibraryTests
 		int gsId = (int)gs.Element("id");
 		Assert.Equal((string)gs.Element("name"), RewardAndCost.GetGameSources(gsId).name);
 		Assert.Null(RewardAndCost.GetGameSources(9999));
-		// One row per JSON member, for the "type" id.
-		List<GameSources> list = RewardAndCost.GetGameSources("{\"type\":" + gsId + ",\"count\":5}");
-		Assert.Equal(2, list.Count);
-		Assert.All(list, g => Assert.Equal(gsId, g.id));
+		// One row for the "type" id, however many fields the reward has.
+		List<GameSources> list = RewardAndCost.GetGameSources("{\"type\":" + gsId + ",\"count\":5,\"id\":3}");
+		Assert.Equal(gsId, Assert.Single(list).id);
 		Assert.Null(RewardAndCost.GetGameSources("{\"type\":9999,\"count\":5}"));
 	}
 

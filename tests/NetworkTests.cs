@@ -115,8 +115,8 @@ public class NetworkTests : IDisposable
 		Assert.Equal(0, peer.GetStream().Read(new byte[8], 0, 8));
 	}
 
-	// An HTTP listener on a free loopback port answering each request with reply(request body).
-	string Serve(Func<byte[], byte[]> reply, ConcurrentQueue<byte[]> seen)
+	// An HTTP listener on a free loopback port answering each request with reply(query, request body).
+	string Serve(Func<string, byte[], byte[]> reply, ConcurrentQueue<byte[]> seen)
 	{
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
@@ -135,7 +135,7 @@ public class NetworkTests : IDisposable
 					MemoryStream ms = new MemoryStream();
 					ctx.Request.InputStream.CopyTo(ms);
 					seen.Enqueue(ms.ToArray());
-					byte[] r = reply(ms.ToArray());
+					byte[] r = reply(ctx.Request.Url.Query, ms.ToArray());
 					ctx.Response.OutputStream.Write(r, 0, r.Length);
 					ctx.Response.Close();
 				}
@@ -150,7 +150,7 @@ public class NetworkTests : IDisposable
 	{
 		ConcurrentQueue<byte[]> seen = new ConcurrentQueue<byte[]>();
 		HTTPGetMsg get = go.AddComponent<HTTPGetMsg>();
-		get.HttpServerIp = Serve(b => Encoding.UTF8.GetBytes("pong"), seen);
+		get.HttpServerIp = Serve((q, b) => Encoding.UTF8.GetBytes(q), seen);
 		ConcurrentQueue<string> got = new ConcurrentQueue<string>();
 		get.Handler["7"] = (ret, bytes) => got.Enqueue(ret + " " + (bytes == null ? "null" : Encoding.UTF8.GetString(bytes)));
 		get.HtttpRequest("7", "a=1");
@@ -159,7 +159,7 @@ public class NetworkTests : IDisposable
 		Engine.Step(10);
 		Thread.Sleep(100);
 		Engine.Step(10);
-		Assert.Equal(new[] { "True pong" }, got);
+		Assert.Equal(new[] { "True ?cmd=7&uuid=&a=1" }, got); // the cmd and parameters asked
 		Assert.Single(seen);
 
 		// Nothing listens on port 1: the handler is told of the failure, and the cmd is free again.
@@ -175,7 +175,7 @@ public class NetworkTests : IDisposable
 	{
 		ConcurrentQueue<byte[]> seen = new ConcurrentQueue<byte[]>();
 		HTTPGetMsgPost post = go.AddComponent<HTTPGetMsgPost>();
-		post.HttpServerIp = Serve(b => new byte[] { 1, 2, 3, 4 }.Concat(Encoding.UTF8.GetBytes("ok")).ToArray(), seen);
+		post.HttpServerIp = Serve((q, b) => new byte[] { 1, 2, 3, 4 }.Concat(Encoding.UTF8.GetBytes("ok")).ToArray(), seen);
 		ConcurrentQueue<string> got = new ConcurrentQueue<string>();
 		post.Handler[1001] = (ret, sid, bytes) => got.Enqueue(ret + " " + sid + " " + (bytes == null ? "null" : Encoding.UTF8.GetString(bytes)));
 		post.HtttpRequest(1001, Encoding.UTF8.GetBytes("hi"));

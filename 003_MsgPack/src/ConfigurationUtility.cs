@@ -115,13 +115,13 @@ public class ConfigurationUtility
 
         path = path + fileName;
 
-        FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
         ObjectPacker messagePacker = new ObjectPacker();
         byte[] buf = messagePacker.Pack(obj);
 
         //加密设置  
         buf = AESEncrypt(buf, ConfigurationUtility.ivByte, AllConfDataHandleScript.dataKey);
 
+        FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
         fs.Write(buf, 0, buf.Length);
         fs.Close();
         buf = null;
@@ -150,13 +150,13 @@ public class ConfigurationUtility
         // Saved under the persistent data folder. It can only be read back with the same key and
         // the shared IV.
         string path = GetConfigPath() + configfilename;
-        FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
         ObjectPacker messagePacker = new ObjectPacker();
         byte[] buf = messagePacker.Pack(obj);
 
         //加密设置  
         buf = AESEncrypt(buf, ConfigurationUtility.ivByte, key);
 
+        FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write);
         fs.Write(buf, 0, buf.Length);
         fs.Close();
         buf = null;
@@ -191,10 +191,10 @@ public class ConfigurationUtility
         FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
         byte[] filescrBuf = new byte[(int)fs.Length];
         fs.Read(filescrBuf, 0, filescrBuf.Length);
+        fs.Close();
         //数据流解密
         filescrBuf = ConfigurationUtility.AESDecrypt(filescrBuf, ConfigurationUtility.ivByte, key);
         ConfigurationUtility.MsgUnpack<T>(ref t, filescrBuf);
-        fs.Close();
         filescrBuf = null;
     }
 

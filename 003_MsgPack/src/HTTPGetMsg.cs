@@ -54,7 +54,7 @@ public class HTTPGetMsg : MonoBehaviour
                 return;
             HttpMsgsCacheList.Add(cmd);
         }
-        string url = HttpServerIp + "/?cmd=" + "1002" + "&uuid=" + "YOUR_UUID";
+        string url = HttpServerIp + "/?cmd=" + cmd + "&uuid=" + MyUUID;
         if (parameter != null)
             url = url + "&" + parameter;
         StartCoroutine(configfileloadhttp(cmd , url));
@@ -65,7 +65,6 @@ public class HTTPGetMsg : MonoBehaviour
         www_loaded_handler handler = null;
         if (handler == null)
         {
-            url = HttpServerIp + "?cmd=10001&uuid=";
             WWW www = new WWW(url);
             while (!www.isDone)
             {

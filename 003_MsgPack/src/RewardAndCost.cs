@@ -174,8 +174,8 @@ public class RewardAndCost : MonoBehaviour
         }
     }
     /// <summary>
-    /// Looks up the row for "type" once per JSON member and stops at the first miss. Returns null
-    /// rather than an empty list when nothing matched.
+    /// Looks up the row for "type" once. Returns null rather than an empty list when nothing
+    /// matched.
     /// </summary>
     public static List<GameSources> GetGameSources(string rewardStr_json)
     {
@@ -183,16 +183,10 @@ public class RewardAndCost : MonoBehaviour
 
         List<GameSources> text = new List<GameSources>();
 
-        for (int i = 0; i < jd.Count; ++i)
+        GameSources gameSources = GetGameSources((int)jd["type"]);
+        if (gameSources != null)
         {
-            if (GetGameSources((int)jd["type"]) != null)
-            {
-                text.Add(GetGameSources((int)jd["type"]));
-            }
-            else
-            {
-                break;
-            }
+            text.Add(gameSources);
         }
 
         if(text.Count>0)

@@ -19,7 +19,7 @@ public class UpdateType{
 	public const int HERO_CHALLENGE_TITLE=4000005;
 	public const int CHIPS_LESS =4000006;
 
-	public const int ROLE_MOUNT_TITLE_BAR=11000001;
+	public const int ROLE_MOUNT_TITLE_BAR=14000001;
 	
 	public const int TASK_COMPLETE=5000001;
 	public const int TASK_TASK_TITLE_BAR=5000003;

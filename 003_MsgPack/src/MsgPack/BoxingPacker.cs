@@ -47,8 +47,9 @@ namespace MsgPack
         }
 
         /// <summary>
-        /// Checks run in this order: null, primitives, dictionaries, then arrays. A primitive not
-        /// listed below, such as char, throws NotSupportedException.
+        /// Checks run in this order: null, primitives, dictionaries, arrays, then strings (raw, as
+        /// UTF-8). A primitive not listed below, such as char, or any other type throws
+        /// NotSupportedException.
         /// </summary>
         private void Pack(MsgPackWriter writer, object o)
         {
@@ -165,6 +166,13 @@ namespace MsgPack
                 return;
             }
 
+            if (t.Equals(typeof(string)))
+            {
+                writer.Write((string)o);
+                return;
+            }
+
+            throw new NotSupportedException();
         }
 
         /// <summary>
