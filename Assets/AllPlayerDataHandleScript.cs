@@ -98,7 +98,7 @@ public class AllPlayerDataHandleScript {
 
 		playerData.Set_nowScore(0);
 
-		Set_playerLife ((int)((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1005)).ruleValue);
+		Set_playerLife ((int)((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.SUPER_LIFE_INIT)).ruleValue);
 
 		loadingPlayerDataComplete = true;
 		gamePause = false;
@@ -114,7 +114,7 @@ public class AllPlayerDataHandleScript {
 
 	public void Set_playerLife(int m_value){
 		playerLife = m_value;
-		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003, null);
+		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE, null);
 	}
 
 	public void Set_gamePause(bool m_value){
@@ -177,14 +177,14 @@ public class AllPlayerDataHandleScript {
 
 		//如果有获得的金币记得加入获得记录中
 		if(getGoldNum > 0){
-			rewardStr = "{\"type\":" + 1 + ",\"count\":" + getGoldNum + "}";
+			rewardStr = "{\"type\":" + RewardType.GOLD + ",\"count\":" + getGoldNum + "}";
 			new Reward(rewardStr, false, true);
 			getGoldNum = 0;
 			rewardStr = string.Empty;
 		}
 
 		if(getGostJadeNum > 0){
-			rewardStr = "{\"type\":" + 2 + ",\"count\":" + getGostJadeNum + "}";
+			rewardStr = "{\"type\":" + RewardType.GOST_JADE + ",\"count\":" + getGostJadeNum + "}";
 			new Reward(rewardStr, false, true);
 			getGostJadeNum = 0;
 			rewardStr = string.Empty;

@@ -71,21 +71,21 @@ public class BattleTopCenterView : MonoBehaviour
     {
         switch (updateType)
         {
-            case 11000007://杀敌数加1
+            case UpdateType.SCORE://杀敌数加1
                 {
                     bool siFly = (bool)arg;
                     KillMonster(siFly);
                     AllPlayerDataHandleScript.instance.playerData.Set_nowScore(killScore);
                 }
                 break;
-            case 11000010://双倍杀敌效果开始
+            case UpdateType.ADD_DOB://双倍杀敌效果开始
                 {
                     isDoubleBuff = true;
                     transform.FindChild("combo").gameObject.SetActive(true);
                     effThis.SetActive(true);
                 }
                 break;
-            case 11000011://双倍效果结束
+            case UpdateType.CANCEL_DOB://双倍效果结束
                 {
                     effThis.SetActive(false);
                     isDoubleBuff = false;
@@ -93,7 +93,7 @@ public class BattleTopCenterView : MonoBehaviour
                     AllPlayerDataHandleScript.instance.playerData.Set_nowScore(killScore);
                 }
                 break;
-            case 11000016://难度提升
+            case UpdateType.DIFFUP://难度提升
                 {
                     StartCoroutine("DiffUp");
                 }
@@ -126,7 +126,7 @@ public class BattleTopCenterView : MonoBehaviour
                 AllPlayerDataHandleScript.instance.playerData.Set_maxComco(killNumber);
             }
         }
-        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1009);
+        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.BALLTE_ADDSCORE);
         int pluseScore = (int)(gameRule.ruleValue * monListConfig.score / 100 * (killNumber - 1));
         killScore += pluseScore;
 
@@ -137,7 +137,7 @@ public class BattleTopCenterView : MonoBehaviour
     IEnumerator Kills()
     {
         isDouble = true;
-        GameRule timeGameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1008);
+        GameRule timeGameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.BALLTE_TIME);
         float time = timeGameRule.ruleValue + 8;
         while (time > 0)
         {
@@ -231,10 +231,10 @@ public class BattleTopCenterView : MonoBehaviour
     {
         switch (updateType)
         {
-            case 11000003://减少生命
+            case UpdateType.BATTLE_LIFE://减少生命
                 RefreshLifeItem();
                 break;
-            case 11000004://减少技能能量
+            case UpdateType.BATTLE_ENERGY://减少技能能量
                 RefreshEnergyItem();
                 break;
         }

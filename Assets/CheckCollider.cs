@@ -68,7 +68,7 @@ public class CheckCollider : MonoBehaviour
             if (!controller.temporaryStateList.ContainsKey(Controller.TempState.umbrella))
             {
                 AllPlayerDataHandleScript.instance.Set_playerLife((int)AllPlayerDataHandleScript.instance.playerLife - 1);
-                PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003, null);
+                PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE, null);
             }
         }
 
@@ -146,7 +146,7 @@ public class CheckCollider : MonoBehaviour
 
                 if (bullets[i].tag == "Poutal")
                 {
-                    checkCreateSceneValue = (int)((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 2005)).ruleValue;
+                    checkCreateSceneValue = (int)((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.CHECK_CREATE_SCENE)).ruleValue;
                     // Moving the threshold back by one step makes the section trigger in Update
                     // fire again after a respawn at a portal.
                     checkCreateScene -= checkCreateSceneValue;
@@ -174,7 +174,7 @@ public class CheckCollider : MonoBehaviour
     {
         
         List<GameObject> gameobj = new List<GameObject>();
-        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1011);
+        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.FIRE_TOUCH);
         Collider[] temlist = Physics.OverlapSphere(transform.position, gameRule.ruleValue);
         int num = 0;
         if (temlist.Length > 0)
@@ -270,7 +270,7 @@ public class CheckCollider : MonoBehaviour
         {
             if (this.checkCreateSceneValue == 0)
             {
-                this.checkCreateSceneValue = (int)((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 2005)).ruleValue;
+                this.checkCreateSceneValue = (int)((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.CHECK_CREATE_SCENE)).ruleValue;
             }
             if (this.controller.posS == SceneCreateScript.instance.gameProgress)
             {
@@ -381,7 +381,7 @@ public class CheckCollider : MonoBehaviour
                                     if (!controller.temporaryStateList.ContainsKey(Controller.TempState.umbrella))
                                     {
                                         AllPlayerDataHandleScript.instance.Set_playerLife((int)AllPlayerDataHandleScript.instance.playerLife - 1);
-                                        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003, null);
+                                        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE, null);
                                     }
 
                                 }
@@ -419,7 +419,7 @@ public class CheckCollider : MonoBehaviour
                                     if (!controller.temporaryStateList.ContainsKey(Controller.TempState.umbrella))
                                     {
                                         AllPlayerDataHandleScript.instance.Set_playerLife((int)AllPlayerDataHandleScript.instance.playerLife - 1);
-                                        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003, null);
+                                        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE, null);
                                     }
 
                                 }

@@ -200,7 +200,7 @@ public class Controller : MonoBehaviour
 		posS = 2;
 		playerAtt = 1;
 
-		GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1010) as GameRule;
+		GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.ATK_TIME) as GameRule;
 		atkTime = gameRule.ruleValue;
 		AllPlayerDataHandleScript.instance.Set_onPortal(false);
 		isSuperJump = false;
@@ -379,7 +379,7 @@ public class Controller : MonoBehaviour
 			
 			if(characterController.isGrounded)
 			{
-				GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1004) as GameRule;
+				GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.WALL_HIGH) as GameRule;
 				wallHighMax = checkCollider.GetGroundHigh() + gameRule.ruleValue;
 				wallHigh = checkCollider.GetGroundHigh() + 1;
 				
@@ -828,7 +828,7 @@ public class Controller : MonoBehaviour
 		move_X = rebirthPosiiton.x;
 		transform.position = rebirthPosiiton;
 		
-		GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1005) as GameRule;
+		GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.SUPER_LIFE_INIT) as GameRule;
 		AllPlayerDataHandleScript.instance.Set_playerLife((int)gameRule.ruleValue);
 		animatorManager.animationHandle = animatorManager.Relive;
 		
@@ -838,8 +838,8 @@ public class Controller : MonoBehaviour
 		CameraFollow.instance.cameraMoveHandle = CameraFollow.instance.Run;
 		AllPlayerDataHandleScript.instance.Set_canOperation(true);
 		
-		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003);
-		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000004);
+		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE);
+		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_ENERGY);
 
 	}
 
@@ -883,7 +883,7 @@ public class Controller : MonoBehaviour
 			atkTime -= Time.deltaTime;
 			yield return null;
 		}
-		GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1010) as GameRule;
+		GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.ATK_TIME) as GameRule;
 		atkTime = gameRule.ruleValue;
 		isAkt = true;
 	}
@@ -934,7 +934,7 @@ public class Controller : MonoBehaviour
 		{
 			energy --;
 		}
-		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000004);
+		PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_ENERGY);
 		
 	}
 

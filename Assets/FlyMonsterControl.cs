@@ -71,7 +71,7 @@ public class FlyMonsterControl : MonoBehaviour
         monsterAtt = mData.mAtk;
         monsterHP = mData.mHp;
         GameRule gr;
-        gr = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1006);
+        gr = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.ATK_DISTANCE);
         monsterAnimatorManager.monsterAnimationHandle = monsterAnimatorManager.FlyIdle; // 不确定， 应该是Idle
         // GameRule 1006 gives the range used by CheckIsMove and CheckIsAttack.
         distance = gr.ruleValue;
@@ -129,7 +129,7 @@ public class FlyMonsterControl : MonoBehaviour
         transform.position = SceneCreateScript.instance.clonePos;//怪兽移走
         // Clearing isInit stops Update, so Dead runs once until InitMonster is called again.
         isInit = false;   // 指示什么？ 
-        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().SingleUpdate(11000007, true);
+        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().SingleUpdate(UpdateType.SCORE, true);
 
         monsterAnimatorManager.monsterAnimationHandle = monsterAnimatorManager.FlyIdle; // 不确定， 应该是死亡动画
     }
@@ -247,7 +247,7 @@ public class FlyMonsterControl : MonoBehaviour
             // Damage applies only if the player is still within 3 units when the lunge ends.
             int life = (int)AllPlayerDataHandleScript.instance.playerLife - monsterAtt;
             AllPlayerDataHandleScript.instance.Set_playerLife(life);
-            PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003);
+            PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE);
         }
     }
     // 这个方法是 在怪兽出去后 调用的

@@ -44,7 +44,7 @@ public class Item : MonoBehaviour
 			break;
 		case TypeItem.energy:
 			controller.energy++;
-			battle.LifeSingleUpdate(11000004);
+			battle.LifeSingleUpdate(UpdateType.BATTLE_ENERGY);
 			break;
 		case TypeItem.fire:
 			controller.UseTempStata(Controller.TempState.fire, RuleValue(GameRuleType.FIRE_TIME));
@@ -63,7 +63,7 @@ public class Item : MonoBehaviour
 			controller.Sprint(AllPlayerDataHandleScript.instance.normalspeed * 2, RuleValue(GameRuleType.FLY_TIME));
 			break;
 		case TypeItem.combo:
-			battle.SingleUpdate(11000010, null);
+			battle.SingleUpdate(UpdateType.ADD_DOB, null);
 			StartCoroutine(ComboOver(battle));
 			break;
 		case TypeItem.itemJump1:
@@ -94,7 +94,7 @@ public class Item : MonoBehaviour
 	IEnumerator ComboOver(BattleTopCenterView battle)
 	{
 		yield return new WaitForSeconds(RuleValue(GameRuleType.COMBO_TIME));
-		battle.SingleUpdate(11000011, null);
+		battle.SingleUpdate(UpdateType.CANCEL_DOB, null);
 	}
 
 	IEnumerator OutPortal(BattleTopCenterView battle)
@@ -105,6 +105,6 @@ public class Item : MonoBehaviour
 		}
 		AllPlayerDataHandleScript.instance.Set_onPortal(false);
 		Controller.instance.animatorManager.animationHandle = Controller.instance.animatorManager.Run;
-		battle.SingleUpdate(11000016, null);
+		battle.SingleUpdate(UpdateType.DIFFUP, null);
 	}
 }

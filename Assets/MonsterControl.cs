@@ -59,7 +59,7 @@ public class MonsterControl : MonoBehaviour
         MonsterData monsterData = (MonsterData)AllConfDataHandleScript.instance.GetDicitonaryData("MonsterData", monsterId);
         monsterAtt = monsterData.mAtk;
         monsterHP = monsterData.mHp;
-        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1006);
+        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.ATK_DISTANCE);
         this.distance = gameRule.ruleValue;
         monsterMoveX = transform.position.x;
         isMove = true;
@@ -149,7 +149,7 @@ public class MonsterControl : MonoBehaviour
         {
             monsterHP = 0;
         }
-        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().SingleUpdate(11000007, false);
+        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().SingleUpdate(UpdateType.SCORE, false);
         monsterAnimatorManager.monsterAnimationHandle = monsterAnimatorManager.LandDead;
         isInit = false;
         StartCoroutine("DeadSleep");
@@ -352,7 +352,7 @@ public class MonsterControl : MonoBehaviour
         {
             int hp = (int)AllPlayerDataHandleScript.instance.playerLife - monsterAtt;
             AllPlayerDataHandleScript.instance.Set_playerLife(hp);
-            PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003);
+            PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE);
         }
         yield return new WaitForSeconds(1);
         transform.position = SceneCreateScript.instance.clonePos;
@@ -409,7 +409,7 @@ public class MonsterControl : MonoBehaviour
                     if (controller.energy > 0)
                     {
                         controller.energy--;
-                        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000004);
+                        PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_ENERGY);
                         monsterHP -= controller.playerAtt;
                         monsterAnimatorManager.monsterAnimationHandle = monsterAnimatorManager.LandHurt;
                         // Returning here leaves isAtk false, so the monster can still be hit
@@ -420,7 +420,7 @@ public class MonsterControl : MonoBehaviour
                 isAtk = true;
                 StopCoroutine("MoveSmallDis");
                 int hp = (int)AllPlayerDataHandleScript.instance.playerLife - 1;
-                PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(11000003);
+                PCVeiwManager.instance.viewList["BattleField"].GetComponent<BattleTopCenterView>().LifeSingleUpdate(UpdateType.BATTLE_LIFE);
                 AllPlayerDataHandleScript.instance.Set_playerLife(hp);
             }
         }

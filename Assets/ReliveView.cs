@@ -9,7 +9,7 @@ public class ReliveView : MonoBehaviour
     int coin;
     void Awake()
     {
-        GameRule coinRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1022);
+        GameRule coinRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.RELIVE_COIN);
         coin = (int)coinRule.ruleValue;
     }
 
@@ -17,7 +17,7 @@ public class ReliveView : MonoBehaviour
     {
         Image ima = transform.Find("noticeBorder/rebornBar/countdownBarBg/progressBar").GetComponent<Image>();
         Text text = transform.Find("noticeBorder/rebornBar/countdownBarBg/sencondText").GetComponent<Text>();
-        float m_time = ((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", 1007)).ruleValue;
+        float m_time = ((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.RELIVE_TIME)).ruleValue;
         float allTime = m_time;
         yield return null;
         while(m_time >0)

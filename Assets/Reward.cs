@@ -45,37 +45,37 @@ public class Reward
         int count = (int)jd["count"];
         switch ((int)jd["type"])
         {
-            case 1: //金币
+            case RewardType.GOLD: //金币
                 AllPlayerDataHandleScript.instance.playerData.Set_gold(AllPlayerDataHandleScript.instance.playerData.gold + count);
                 add_gold += count;
                 break;
-            case 2: //宝玉
+            case RewardType.GOST_JADE: //宝玉
                 AllPlayerDataHandleScript.instance.playerData.Set_gostJade(AllPlayerDataHandleScript.instance.playerData.gostJade + count);
                 add_jade += count;
                 break;
-            case 3: //抽奖券
+            case RewardType.EQUIP_TICKETS: //抽奖券
                 AllPlayerDataHandleScript.instance.playerData.Set_equipmentTickets(AllPlayerDataHandleScript.instance.playerData.equipmentTickets + count);
                 add_tickets += count;
                 break;
-            case 4: //碎片
+            case RewardType.CHIPS: //碎片
                 AllPlayerDataHandleScript.instance.playerData.Set_chips(AllPlayerDataHandleScript.instance.playerData.chips + count);
                 break;
-            case 5://培养卡
+            case RewardType.TRY_TRAIN://培养卡
                 AllPlayerDataHandleScript.instance.playerData.Set_tryTrain(AllPlayerDataHandleScript.instance.playerData.tryTrain + count);
                 break;
-            case 6://兴承业
+            case RewardType.RUN_NUM://兴承业
                 AllPlayerDataHandleScript.instance.playerData.Set_runBusinessNum(AllPlayerDataHandleScript.instance.playerData.runBusinessNum + count);
                 break;
-            case 7:
+            case RewardType.MULTIPLE_REFRESH:
                 AllPlayerDataHandleScript.instance.playerData.Set_surplusRefresh(AllPlayerDataHandleScript.instance.playerData.surplusRefresh+count);
                 break;
-            case 8://积分
+            case RewardType.INTEGRAL_ADD://积分
                 AllPlayerDataHandleScript.instance.playerData.Set_scoreLevelAdd(AllPlayerDataHandleScript.instance.playerData.scoreLevelAdd + count);
                 break;
-            case 9://血量
+            case RewardType.LIFE_ADD://血量
                 AllPlayerDataHandleScript.instance.playerData.Set_lifeAdd(AllPlayerDataHandleScript.instance.playerData.lifeAdd + count);
                 break;
-            case 10://金币
+            case RewardType.GOLD_ADD://金币
                 AllPlayerDataHandleScript.instance.playerData.Set_goldAdd(AllPlayerDataHandleScript.instance.playerData.goldAdd + count);
                 break;
             default:

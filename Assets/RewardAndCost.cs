@@ -40,7 +40,7 @@ public class RewardAndCost : MonoBehaviour
         int count = (int)jd["count"];
         switch ((int)jd["type"])
         {
-            case 1: //金币
+            case RewardType.GOLD: //金币
                 // Each type raises its own alert code before opening the shared notice prefab. The
                 // alert only opens when alert is true.
                 if (AllPlayerDataHandleScript.instance.playerData.gold + count > -1) return true;
@@ -48,74 +48,74 @@ public class RewardAndCost : MonoBehaviour
                 {
                     if (alert)
                     {
-                        AllPlayerDataHandleScript.instance.Set_alertType(301);
+                        AllPlayerDataHandleScript.instance.Set_alertType(AlertType.GO_SHOP_BUY_GOLD);
                         GameManager.instance.OpenAlert("Prefab/Ui/Main/notice");
                     }
                 }
                 break;
-            case 2: //宝玉
+            case RewardType.GOST_JADE: //宝玉
                 if (AllPlayerDataHandleScript.instance.playerData.gostJade + count > -1) return true;
                 else
                 {
                     if (alert)
                     {
-                        AllPlayerDataHandleScript.instance.Set_alertType(402);
+                        AllPlayerDataHandleScript.instance.Set_alertType(AlertType.BUY_GOSTJADE);
                         GameManager.instance.OpenAlert("Prefab/Ui/Main/notice");
                     }
                 }
                 break;
-            case 3: //抽奖券
+            case RewardType.EQUIP_TICKETS: //抽奖券
                 if (AllPlayerDataHandleScript.instance.playerData.equipmentTickets + count > -1) return true;
                 else
                 {
                     if (alert)
                     {
-                        AllPlayerDataHandleScript.instance.Set_alertType(1001);
+                        AllPlayerDataHandleScript.instance.Set_alertType(AlertType.COLLECT_EQUITMENT_TICKETS);
                         GameManager.instance.OpenAlert("Prefab/Ui/Main/notice");
                     }
                 }
                 break;
-            case 4: //碎片
+            case RewardType.CHIPS: //碎片
                 if (AllPlayerDataHandleScript.instance.playerData.chips + count > -1) return true;
                 else
                 {
                     if (alert)
                     {
-                        AllPlayerDataHandleScript.instance.Set_alertType(403);
+                        AllPlayerDataHandleScript.instance.Set_alertType(AlertType.CHIPS_LESS);
                         GameManager.instance.OpenAlert("Prefab/Ui/Main/notice");
                     }
                 }
                 break;
-            case 6: //兴承业
+            case RewardType.RUN_NUM: //兴承业
                 if (AllPlayerDataHandleScript.instance.playerData.runBusinessNum + count > -1) return true;
                 else
                 {
                     if (alert)
                     {
-                        AllPlayerDataHandleScript.instance.Set_alertType(703);
+                        AllPlayerDataHandleScript.instance.Set_alertType(AlertType.PAY_GOSTJADE_START_RUN_BUSINESS);
                         GameManager.instance.OpenAlert("Prefab/Ui/Main/notice");
                     }
                 }
                 break;
-            case 7:
+            case RewardType.MULTIPLE_REFRESH:
                 if (AllPlayerDataHandleScript.instance.playerData.surplusRefresh + count > -1) return true;
                 else
                 {
                     if (alert)
                     {
-                        AllPlayerDataHandleScript.instance.Set_alertType(704);
+                        AllPlayerDataHandleScript.instance.Set_alertType(AlertType.PAY_GOSTJADE_REFRESH_GOLD);
                         GameManager.instance.OpenAlert("Prefab/Ui/Main/notice");
                     }
                 }
                 break;
-            case 11:
+            case RewardType.PLAYER_LEVEL:
                 //等级
                 if (AllPlayerDataHandleScript.instance.playerData.level + count > -1) return true;
                 else
                 {
                     if (alert)
                     {
-                        AllPlayerDataHandleScript.instance.Set_alertType(401);
+                        AllPlayerDataHandleScript.instance.Set_alertType(AlertType.LEVEL_LESS);
                         GameManager.instance.OpenAlert("Prefab/Ui/Main/notice");
                     }
                 }
@@ -150,7 +150,7 @@ public class RewardAndCost : MonoBehaviour
 
         switch ((int)jd["type"])
         {
-            case 1: //金币
+            case RewardType.GOLD: //金币
                 break;
             default:
                 break;
