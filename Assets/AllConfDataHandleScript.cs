@@ -257,8 +257,8 @@ public class AllConfDataHandleScript : MonoBehaviour {
 	}
 	//获取对象中的字段object值
 	private object GetObjectProperties(string pName, object target){
-		BindingFlags TestBindingFlags = BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.SetField|BindingFlags.GetProperty;
-		return target.GetType().GetField(pName, TestBindingFlags).GetValue(target);
+		BindingFlags bindingFlags = BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.SetField|BindingFlags.GetProperty;
+		return target.GetType().GetField(pName, bindingFlags).GetValue(target);
 	}
 
 	//获取XML文档中的数据插值到固定的类型中
@@ -278,7 +278,7 @@ public class AllConfDataHandleScript : MonoBehaviour {
 		Type t = Type.GetType(className);
 
 		Dictionary<int, object> targetDictionary = new Dictionary<int, object>();
-		BindingFlags TestBindingFlags = BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.SetField|BindingFlags.GetProperty;
+		BindingFlags bindingFlags = BindingFlags.Instance|BindingFlags.Public|BindingFlags.NonPublic|BindingFlags.SetField|BindingFlags.GetProperty;
 
 		object newOb = null;
 		XmlElement store = null;
@@ -292,7 +292,7 @@ public class AllConfDataHandleScript : MonoBehaviour {
 				newNode = (XmlElement)store.ChildNodes[j];
 				for(int z = 0; z < t.GetFields().Length; z++){
 					if(t.GetFields()[z].Name == newNode.Name){
-						t.GetField(newNode.Name, TestBindingFlags).SetValue(newOb, Convert.ChangeType(newNode.InnerText, t.GetFields()[z].FieldType));
+						t.GetField(newNode.Name, bindingFlags).SetValue(newOb, Convert.ChangeType(newNode.InnerText, t.GetFields()[z].FieldType));
 						break;
 					}
 				}

@@ -7,15 +7,15 @@ public class BattleTopCenterView : MonoBehaviour
 {
     int killNumber = 0;
     int killScore = 0;
-    float addsc = 0;
+    float addScorePercent = 0;
     bool isDouble = false;
     Controller controller;
     bool isDoubleBuff = false;
-    GameObject effThis;
+    GameObject comboEffect;
 
     void OnEnable()
     {
-        addsc = 0;
+        addScorePercent = 0;
         killScore = 0;
         controller = GameObject.FindWithTag("Player").GetComponent<Controller>();
         transform.FindChild("combo").gameObject.SetActive(false);
@@ -27,8 +27,8 @@ public class BattleTopCenterView : MonoBehaviour
         transform.FindChild("diffUp/diffUP2").gameObject.SetActive(false);
         transform.FindChild("diffUp/diffUP3").gameObject.SetActive(false);
         transform.FindChild("diffUp/diffUP4").gameObject.SetActive(false);
-        effThis = controller.transform.FindChild("effect_combo").gameObject;
-        effThis.SetActive(false);
+        comboEffect = controller.transform.FindChild("effect_combo").gameObject;
+        comboEffect.SetActive(false);
         RefreshEnergyItem();
     }
 
@@ -73,21 +73,21 @@ public class BattleTopCenterView : MonoBehaviour
         {
             case UpdateType.SCORE://杀敌数加1
                 {
-                    bool siFly = (bool)arg;
-                    KillMonster(siFly);
+                    bool isFly = (bool)arg;
+                    KillMonster(isFly);
                     AllPlayerDataHandleScript.instance.playerData.Set_nowScore(killScore);
                 }
                 break;
-            case UpdateType.ADD_DOB://双倍杀敌效果开始
+            case UpdateType.ADD_DOUBLE://双倍杀敌效果开始
                 {
                     isDoubleBuff = true;
                     transform.FindChild("combo").gameObject.SetActive(true);
-                    effThis.SetActive(true);
+                    comboEffect.SetActive(true);
                 }
                 break;
-            case UpdateType.CANCEL_DOB://双倍效果结束
+            case UpdateType.CANCEL_DOUBLE://双倍效果结束
                 {
-                    effThis.SetActive(false);
+                    comboEffect.SetActive(false);
                     isDoubleBuff = false;
                     Kills_Over();
                     AllPlayerDataHandleScript.instance.playerData.Set_nowScore(killScore);
@@ -101,7 +101,7 @@ public class BattleTopCenterView : MonoBehaviour
         }
     }
 
-    void KillMonster(bool siFly)
+    void KillMonster(bool isFly)
     {
         if (!isDoubleBuff)
         {
@@ -114,21 +114,21 @@ public class BattleTopCenterView : MonoBehaviour
         }
         transform.FindChild("combo").gameObject.SetActive(true);
         //根据怪物类型加分
-        MonsterList monListConfig = (MonsterList)AllConfDataHandleScript.instance.GetDicitonaryData("MonsterList", (siFly ? 2 : 1));
-        killScore += (int)(monListConfig.score * (1 + (8 + AllPlayerDataHandleScript.instance.playerData.scoreLevelAdd) / 100f + addsc / 100));
+        MonsterList monListConfig = (MonsterList)AllConfDataHandleScript.instance.GetDicitonaryData("MonsterList", (isFly ? 2 : 1));
+        killScore += (int)(monListConfig.score * (1 + (8 + AllPlayerDataHandleScript.instance.playerData.scoreLevelAdd) / 100f + addScorePercent / 100));
         //加额外的连击分
         if (isDouble)
         {
             killNumber++;
-            StartCoroutine("titi");
+            StartCoroutine("PulseComboCount");
             if (killNumber > AllPlayerDataHandleScript.instance.playerData.maxComco)
             {
                 AllPlayerDataHandleScript.instance.playerData.Set_maxComco(killNumber);
             }
         }
-        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.BALLTE_ADDSCORE);
-        int pluseScore = (int)(gameRule.ruleValue * monListConfig.score / 100 * (killNumber - 1));
-        killScore += pluseScore;
+        GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.BATTLE_ADDSCORE);
+        int comboBonus = (int)(gameRule.ruleValue * monListConfig.score / 100 * (killNumber - 1));
+        killScore += comboBonus;
 
         //刷新
         RefreshAllItem();
@@ -137,7 +137,7 @@ public class BattleTopCenterView : MonoBehaviour
     IEnumerator Kills()
     {
         isDouble = true;
-        GameRule timeGameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.BALLTE_TIME);
+        GameRule timeGameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.BATTLE_TIME);
         float time = timeGameRule.ruleValue + 8;
         while (time > 0)
         {
@@ -165,20 +165,20 @@ public class BattleTopCenterView : MonoBehaviour
         RefreshAllItem();
     }
 
-    IEnumerator titi()
+    IEnumerator PulseComboCount()
     {
         float time = 0.25f;
-        Transform tran = transform.FindChild("combo/lianjiCountText").gameObject.transform;
+        Transform countText = transform.FindChild("combo/lianjiCountText").gameObject.transform;
         while (time > 0)
         {
-            tran.localScale = Vector3.Lerp(tran.localScale, new Vector3(2.5f, 2.5f, 2.5f), 10 * Time.deltaTime);
+            countText.localScale = Vector3.Lerp(countText.localScale, new Vector3(2.5f, 2.5f, 2.5f), 10 * Time.deltaTime);
             time = time - Time.deltaTime;
             yield return 0;
         }
         time = 0.25f;
         while (time > 0)
         {
-            tran.localScale = Vector3.Lerp(tran.localScale, new Vector3(1.0f, 1.0f, 1.0f), 10 * Time.deltaTime);
+            countText.localScale = Vector3.Lerp(countText.localScale, new Vector3(1.0f, 1.0f, 1.0f), 10 * Time.deltaTime);
             time = time - Time.deltaTime;
             yield return 0;
         }

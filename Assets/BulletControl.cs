@@ -28,25 +28,25 @@ public class BulletControl : MonoBehaviour
 	}
 	
 	//飞天录子弹移动
-	public void FlyBulletMove (GameObject tag)
+	public void FlyBulletMove (GameObject target)
 	{
 		isStop = false;
-		StartCoroutine (MoveFly (tag));
+		StartCoroutine (MoveFly (target));
 	}
 	//子弹移动
-	IEnumerator MoveFly (GameObject tag)
+	IEnumerator MoveFly (GameObject target)
 	{
 		Vector3 moveDir = transform.position;
-		while (transform.position.z < tag.transform.position.z - 1) {
-			moveDir.x = Mathf.Lerp (moveDir.x, tag.transform.position.x, 12 * Time.deltaTime);
-			moveDir.y = Mathf.Lerp (moveDir.y, tag.transform.position.y, 12 * Time.deltaTime);
-			moveDir.z = Mathf.Lerp (moveDir.z, tag.transform.position.z, 12 * Time.deltaTime);
+		while (transform.position.z < target.transform.position.z - 1) {
+			moveDir.x = Mathf.Lerp (moveDir.x, target.transform.position.x, 12 * Time.deltaTime);
+			moveDir.y = Mathf.Lerp (moveDir.y, target.transform.position.y, 12 * Time.deltaTime);
+			moveDir.z = Mathf.Lerp (moveDir.z, target.transform.position.z, 12 * Time.deltaTime);
 			transform.position = moveDir;
 			yield return null;
 		}
 		if (isAlchemy) {
 		} else {
-			tag.GetComponent<FlyMonsterControl> ().Dead ();
+			target.GetComponent<FlyMonsterControl> ().Dead ();
 			transform.position = new Vector3 (-100, -100, -100);
 			ri.velocity = Vector3.zero;
 		}

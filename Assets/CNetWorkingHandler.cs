@@ -70,15 +70,15 @@ public class CNetWorkingHandler : MonoBehaviour {
                 Array.Copy(csocket.MsgsCache, 4 + PbLength, csocket.MsgsCache, 0, csocket.MsgsCacheUsedNumber);
             }
 
-            short t = (short)(MsgCmd - 1000);
-            if ((t >= handler.Count) || (t < 0))
+            short index = (short)(MsgCmd - 1000);
+            if ((index >= handler.Count) || (index < 0))
             {
                 csocket.CloseConnection();
                 Debug.Log("---------------bad MSGID,CloseConnection()---------------------");
             }
             else
             {
-                handler[t](MsgBuff);
+                handler[index](MsgBuff);
             }
         }
     }

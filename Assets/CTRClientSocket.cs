@@ -165,8 +165,8 @@ public class CTRClientSocket
 						} 
 					}
 
-					int l = m_client.Client.Receive(revbuffer, BufferSize, 0);
-					if (l == 0)
+					int received = m_client.Client.Receive(revbuffer, BufferSize, 0);
+					if (received == 0)
 					{
 						Debug.Log("disconnected by remote server:");
 						m_client.Close ();
@@ -174,7 +174,7 @@ public class CTRClientSocket
 						MemsetMsgsBuff();
 						break;
 					}
-					else if (l < 0)
+					else if (received < 0)
 					{
 						Debug.Log("receive" + " SOCKET_ERROR");
 						m_client.Close ();
@@ -186,8 +186,8 @@ public class CTRClientSocket
 					{
 						lock (symObj)
 						{
-							Array.Copy(revbuffer, 0, MsgsCache, MsgsCacheUsedNumber, l);
-							MsgsCacheUsedNumber += l;
+							Array.Copy(revbuffer, 0, MsgsCache, MsgsCacheUsedNumber, received);
+							MsgsCacheUsedNumber += received;
 						}
 					}
 				}

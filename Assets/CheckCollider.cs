@@ -79,15 +79,15 @@ public class CheckCollider : MonoBehaviour
             // lane, 2 means it is to the right, and 3 means it is to the left.
             if (mon.monsterMoveX == controller.move_X)
             {
-                mon.OnTrger(1);
+                mon.OnTrigger(1);
             }
             if (mon.monsterMoveX > controller.move_X)
             {
-                mon.OnTrger(2);
+                mon.OnTrigger(2);
             }
             if (mon.monsterMoveX < controller.move_X)
             {
-                mon.OnTrger(3);
+                mon.OnTrigger(3);
             }
             
 
@@ -121,7 +121,7 @@ public class CheckCollider : MonoBehaviour
             }
         }
 
-        float y = 0.5f;
+        float radius = 0.5f;
 
 
 
@@ -130,34 +130,34 @@ public class CheckCollider : MonoBehaviour
         // the origin.
         while (true)
         {
-            Collider[] bullets = Physics.OverlapSphere(transform.position, y);
-            for (int i = 0; i < bullets.Length; i++)
+            Collider[] colliders = Physics.OverlapSphere(transform.position, radius);
+            for (int i = 0; i < colliders.Length; i++)
             {
 
-                if (bullets[i].tag == "GroundNoM")
+                if (colliders[i].tag == "GroundNoM")
                 {
-                    if (bullets[i].transform.position.z > transform.position.z)
+                    if (colliders[i].transform.position.z > transform.position.z)
                     {
                         // Only ground ahead of the player counts. The point is set 5 units back
                         // from that ground's centre.
-                        return new Vector3(bullets[i].transform.position.x, bullets[i].transform.position.y, bullets[i].transform.position.z - 5);
+                        return new Vector3(colliders[i].transform.position.x, colliders[i].transform.position.y, colliders[i].transform.position.z - 5);
                     }
                 }
 
-                if (bullets[i].tag == "Poutal")
+                if (colliders[i].tag == "Poutal")
                 {
                     checkCreateSceneValue = (int)((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.CHECK_CREATE_SCENE)).ruleValue;
                     // Moving the threshold back by one step makes the section trigger in Update
                     // fire again after a respawn at a portal.
                     checkCreateScene -= checkCreateSceneValue;
-                    return new Vector3(bullets[i].transform.position.x, bullets[i].transform.position.y + 11, bullets[i].transform.position.z - 50);
+                    return new Vector3(colliders[i].transform.position.x, colliders[i].transform.position.y + 11, colliders[i].transform.position.z - 50);
                 }
             }
 
 
-            bullets = null;
-            y++;
-            if (y > 2000)
+            colliders = null;
+            radius++;
+            if (radius > 2000)
             {
                 return new Vector3(0, 0, 0);
             }
@@ -173,24 +173,24 @@ public class CheckCollider : MonoBehaviour
     public List<GameObject> CheckMonster(bool isfly)
     {
         
-        List<GameObject> gameobj = new List<GameObject>();
+        List<GameObject> monsters = new List<GameObject>();
         GameRule gameRule = (GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.FIRE_TOUCH);
-        Collider[] temlist = Physics.OverlapSphere(transform.position, gameRule.ruleValue);
+        Collider[] colliders = Physics.OverlapSphere(transform.position, gameRule.ruleValue);
         int num = 0;
-        if (temlist.Length > 0)
+        if (colliders.Length > 0)
         {
-            while (num < temlist.Length)
+            while (num < colliders.Length)
             {
                 if (!isfly)
                 {
-                    if (temlist[num].tag == "Monster")
+                    if (colliders[num].tag == "Monster")
                     {
-                        gameobj.Add(temlist[num].gameObject);
+                        monsters.Add(colliders[num].gameObject);
                     }
                 }
-                else if (temlist[num].tag == "FlyMonster")
+                else if (colliders[num].tag == "FlyMonster")
                 {
-                    gameobj.Add(temlist[num].gameObject);
+                    monsters.Add(colliders[num].gameObject);
                 }
 
                 num++;
@@ -200,7 +200,7 @@ public class CheckCollider : MonoBehaviour
 
         }
 
-        return gameobj;
+        return monsters;
     }
     /// <summary>
     /// This returns the y of the hit object's transform, not of the hit point. It returns -1 when

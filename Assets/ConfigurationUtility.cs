@@ -69,12 +69,12 @@ public class ConfigurationUtility
 
         using (MemoryStream memoryStream = new MemoryStream(inputdata))
         {
-            using (var Stream = new System.Security.Cryptography.CryptoStream(memoryStream, aesAlg.CreateDecryptor(), System.Security.Cryptography.CryptoStreamMode.Read))
+            using (var cryptoStream = new System.Security.Cryptography.CryptoStream(memoryStream, aesAlg.CreateDecryptor(), System.Security.Cryptography.CryptoStreamMode.Read))
             {
                 int offset = 0, read;
-                while ((read = Stream.Read(inputdatabyte, offset, inputdatabyte.Length - offset)) > 0)
+                while ((read = cryptoStream.Read(inputdatabyte, offset, inputdatabyte.Length - offset)) > 0)
                     offset += read;
-                Stream.Close();
+                cryptoStream.Close();
                 memoryStream.Close();
             }
         }

@@ -281,9 +281,9 @@ public class Controller : MonoBehaviour
 	
 	void CheckInput()
 	{
-		InputDriction input_d = TZ_CheckInput.instance.CheckInput();
+		InputDriction input = TZ_CheckInput.instance.CheckInput();
 
-		switch(input_d)
+		switch(input)
 		{
 		case(InputDriction.Up):
 			directInput = DirectionInput.Up;
@@ -806,7 +806,7 @@ public class Controller : MonoBehaviour
 	{
 		isSuperJump = false;
 		
-		Vector3 rebirthPosiiton = checkCollider.CheckRebirthPosition();
+		Vector3 rebirthPosition = checkCollider.CheckRebirthPosition();
 		
 		StopCoroutine("CancleSuperJump");
 		StopCoroutine("JumpDouble");
@@ -815,18 +815,18 @@ public class Controller : MonoBehaviour
 
 		gravity = 20;
 
-		rebirthPosiiton.x = (int)rebirthPosiiton.x;
-		if((int)rebirthPosiiton.x%2 != 0)
+		rebirthPosition.x = (int)rebirthPosition.x;
+		if((int)rebirthPosition.x%2 != 0)
 		{
-			rebirthPosiiton.x = (int)rebirthPosiiton.x -1;
+			rebirthPosition.x = (int)rebirthPosition.x -1;
 		}
 
-		rebirthPosiiton.y += 0.5f;
+		rebirthPosition.y += 0.5f;
 		
 		UseTempStata(TempState.umbrella,6f);
 		
-		move_X = rebirthPosiiton.x;
-		transform.position = rebirthPosiiton;
+		move_X = rebirthPosition.x;
+		transform.position = rebirthPosition;
 		
 		GameRule gameRule = AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.SUPER_LIFE_INIT) as GameRule;
 		AllPlayerDataHandleScript.instance.Set_playerLife((int)gameRule.ruleValue);
@@ -844,7 +844,7 @@ public class Controller : MonoBehaviour
 	}
 
 
-	public void Attack(GameObject tag)
+	public void Attack(GameObject target)
 	{
 		if(energy > 0)
 		{
@@ -855,20 +855,20 @@ public class Controller : MonoBehaviour
 				StartCoroutine("AtkTime");
 				animatorManager.animationHandle = animatorManager.attacked1;
 
-				StartCoroutine(AttackEffect(tag));
+				StartCoroutine(AttackEffect(target));
 			}
 
 			if(animatorManager.animatorState == AnimatorManager.AnimatorState.stateJumpUp || animatorManager.animatorState == AnimatorManager.AnimatorState.stateJumpDown )
 			{
 				if(isAkt)
 				{
-					if(tag.tag == "FlyMonster")
+					if(target.tag == "FlyMonster")
 					{
 						MusicManagera.TZ_MusicManager.Play("se_hit", false);
 						StartCoroutine("HighATK");
 						StartCoroutine("AtkTime");
 						animatorManager.animationHandle = animatorManager.attacked5;
-						StartCoroutine(AttackEffect(tag));
+						StartCoroutine(AttackEffect(target));
 					}
 				}
 			}
@@ -899,35 +899,35 @@ public class Controller : MonoBehaviour
 		gravity = 20;
 	}
 
-	private System.Collections.IEnumerator AttackEffect(GameObject tag)
+	private System.Collections.IEnumerator AttackEffect(GameObject target)
 	{
 
 		yield return null;
 
 		jumpNumber ++;
 
-		GameObject bls = bullet[0];
-		BulletControl bCls= bulletControl[0];
+		GameObject freeBullet = bullet[0];
+		BulletControl freeBulletControl= bulletControl[0];
 		
 		for(int i = 0 ; i < 5; i ++)
 		{
 			if(bulletControl[i].isStop )
 			{
-				bls = bullet[i];
-				bCls = bulletControl[i];
+				freeBullet = bullet[i];
+				freeBulletControl = bulletControl[i];
 				break;
 			}
 		}
 		
-		bls.transform.position = new Vector3(transform.position.x,transform.position.y+0.5f,transform.position.z+1);
-		if(tag.tag=="FlyMonster")
+		freeBullet.transform.position = new Vector3(transform.position.x,transform.position.y+0.5f,transform.position.z+1);
+		if(target.tag=="FlyMonster")
 		{
 			yield return new WaitForSeconds(0.1f);
-			bCls.FlyBulletMove(tag);
+			freeBulletControl.FlyBulletMove(target);
 		}
-		else if(tag.tag=="Monster")
+		else if(target.tag=="Monster")
 		{
-			bCls.BulletMove();
+			freeBulletControl.BulletMove();
 		}
 		
 		if(energy > 0)
@@ -944,10 +944,9 @@ public class Controller : MonoBehaviour
 	}
 
 	
-	public void UseTempStata(TempState a,float time)
+	public void UseTempStata(TempState state,float time)
 	{
-			KeyValuePair<Controller.TempState, float> tempStateCoroutine = new KeyValuePair<TempState, float>(a, time);
-			switch(a)
+			switch(state)
 			{
 				//Fire
 		      		case TempState.fire:

@@ -9,9 +9,9 @@ public class CrcTest : MonoBehaviour {
 		string deviceID = SystemInfo.deviceUniqueIdentifier;
 		Debug.Log( deviceID );
 		byte[] data = Encoding.UTF8.GetBytes( deviceID );
-		MemoryStream ooMemo = new MemoryStream( data );
+		MemoryStream stream = new MemoryStream( data );
 		// The checksum covers the UTF-8 bytes of the device ID, read from the stream's start.
-		int crcValue = (int)CRC32.Crc32.GetStreamCRC32(ooMemo);
+		int crcValue = (int)CRC32.Crc32.GetStreamCRC32(stream);
 		
 		Debug.Log( crcValue );
 	}

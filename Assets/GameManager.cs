@@ -51,8 +51,8 @@ public class GameManager{
 					list.Sort(delegate(object obj1, object obj2){ 
 						// The property is looked up on the first object's type and then read from
 						// both objects, so all items need that property.
-						Type obj1_t = obj1.GetType(); 
-						PropertyInfo prop = obj1_t.GetProperty(field);
+						Type type = obj1.GetType(); 
+						PropertyInfo prop = type.GetProperty(field);
 						if (rule.ToLower().Equals("asc")) { 
 							// Values are compared as strings, so "10" sorts before "9".
 							return prop.GetValue(obj1, null).ToString().CompareTo(prop.GetValue(obj2, null).ToString());
@@ -71,9 +71,9 @@ public class GameManager{
 	/// 得到随机名字
 	/// </summary>
 	public string getRandomName() { 
-		List<object> lists_rn = AllConfDataHandleScript.instance.GetDicitonaryDataList("RandomName", "all");
-		string rn = string.Empty;
-		return rn;
+		List<object> randomNames = AllConfDataHandleScript.instance.GetDicitonaryDataList("RandomName", "all");
+		string randomName = string.Empty;
+		return randomName;
 	}
 
 	/// <summary>
@@ -83,20 +83,20 @@ public class GameManager{
 	/// <param name="time">持续时间</param>
 	/// <param name="from">起始参数（0-1）</param>
 	/// <param name="to">目标参数（0-1）</param>
-	/// <param name="dertime">延迟时间</param>
+	/// <param name="delay">延迟时间</param>
 	/// <param name="endFunction">结束方法</param>
-	public IEnumerator TweenColor(MaskableGraphic mImage, float time, float from, float to,float dertime, Action endFunction = null) {
-		// Waits dertime seconds before the fade begins.
-		yield return new WaitForSeconds(dertime);
-		float dur = 0;
+	public IEnumerator TweenColor(MaskableGraphic mImage, float time, float from, float to,float delay, Action endFunction = null) {
+		// Waits delay seconds before the fade begins.
+		yield return new WaitForSeconds(delay);
+		float step = 0;
 		// Red, green and blue are always forced to white; only alpha is faded.
 		mImage.color = new Color(1, 1, 1, from);
 		while (time > 0) {
 			// Each step covers the remaining distance spread over the remaining time. Example:
 			// from 0, to 1, time 0.5 and frames of 0.1 give steps of 0.2.
-			dur = ((to - from) / time) * Time.deltaTime;
+			step = ((to - from) / time) * Time.deltaTime;
 			time -= Time.deltaTime;
-			mImage.color = new Color(1, 1, 1, from += dur); 
+			mImage.color = new Color(1, 1, 1, from += step); 
 			yield return new WaitForEndOfFrame();
 		}
 			

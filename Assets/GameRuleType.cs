@@ -3,13 +3,13 @@ using UnityEngine;
 public class GameRuleType:MonoBehaviour {
 	public const int INS_GOLD=1001;
 	public const int INS_GOSTJADE=1002;
-	public const int MAX_NAME_LENGHT=1003;
+	public const int MAX_NAME_LENGTH=1003;
 	public const int WALL_HIGH=1004;
 	public const int SUPER_LIFE_INIT=1005;
 	public const int ATK_DISTANCE=1006;
 	public const int RELIVE_TIME=1007;
-	public const int BALLTE_TIME=1008;
-	public const int BALLTE_ADDSCORE=1009;
+	public const int BATTLE_TIME=1008;
+	public const int BATTLE_ADDSCORE=1009;
 	public const int ATK_TIME=1010;
 	public const int FIRE_TOUCH=1011;
 	public const int SCORE_ADD=1012;
@@ -19,7 +19,7 @@ public class GameRuleType:MonoBehaviour {
 	public const int FLY_TIME=1015;
 	public const int FIRE_TIME=1016;
 	public const int COMBO_TIME=1017;
-	public const int GLOD_HAND_TIME=1018;
+	public const int GOLD_HAND_TIME=1018;
 	public const int PROTECT_TIME=1019;
 	public const int TEXT_TIME=1020;
 

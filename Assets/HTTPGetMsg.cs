@@ -57,10 +57,10 @@ public class HTTPGetMsg : MonoBehaviour
         string url = HttpServerIp + "/?cmd=" + cmd + "&uuid=" + MyUUID;
         if (parameter != null)
             url = url + "&" + parameter;
-        StartCoroutine(configfileloadhttp(cmd , url));
+        StartCoroutine(SendAndHandle(cmd , url));
     }
 
-    private IEnumerator configfileloadhttp(string cmd, string url)
+    private IEnumerator SendAndHandle(string cmd, string url)
     {
         www_loaded_handler handler = null;
         if (handler == null)

@@ -50,10 +50,10 @@ public class HTTPGetMsgPost : MonoBehaviour
             HttpMsgsCacheList.Add(cmd);
         }
         string url = HttpServerIp;//  http:ipaddr:port
-        StartCoroutine(configfileloadhttp(cmd, url, PostContent));
+        StartCoroutine(SendAndHandle(cmd, url, PostContent));
     }
 
-    private IEnumerator configfileloadhttp(short cmd, string url, byte[] PostContent)
+    private IEnumerator SendAndHandle(short cmd, string url, byte[] PostContent)
     {
         www_loaded_handler handler = null;
         Handler.TryGetValue(cmd, out handler);

@@ -56,14 +56,14 @@ public class Item : MonoBehaviour
 			controller.UseTempStata(Controller.TempState.umbrella, RuleValue(GameRuleType.PROTECT_TIME));
 			break;
 		case TypeItem.alchemy:
-			controller.UseTempStata(Controller.TempState.alchemy, RuleValue(GameRuleType.GLOD_HAND_TIME));
+			controller.UseTempStata(Controller.TempState.alchemy, RuleValue(GameRuleType.GOLD_HAND_TIME));
 			break;
 		case TypeItem.sprint:
 			controller.animatorManager.animationHandle = controller.animatorManager.Sprint;
 			controller.Sprint(AllPlayerDataHandleScript.instance.normalspeed * 2, RuleValue(GameRuleType.FLY_TIME));
 			break;
 		case TypeItem.combo:
-			battle.SingleUpdate(UpdateType.ADD_DOB, null);
+			battle.SingleUpdate(UpdateType.ADD_DOUBLE, null);
 			StartCoroutine(ComboOver(battle));
 			break;
 		case TypeItem.itemJump1:
@@ -94,7 +94,7 @@ public class Item : MonoBehaviour
 	IEnumerator ComboOver(BattleTopCenterView battle)
 	{
 		yield return new WaitForSeconds(RuleValue(GameRuleType.COMBO_TIME));
-		battle.SingleUpdate(UpdateType.CANCEL_DOB, null);
+		battle.SingleUpdate(UpdateType.CANCEL_DOUBLE, null);
 	}
 
 	IEnumerator OutPortal(BattleTopCenterView battle)

@@ -10,10 +10,10 @@ public class LogoAndLoadingShow : MonoBehaviour
     void Start()
     {
 
-        StartCoroutine(LogoSpriteFadeOut());
+        StartCoroutine(PlayMenuMusicAfterLoading());
     }
 
-    IEnumerator LogoSpriteFadeOut()
+    IEnumerator PlayMenuMusicAfterLoading()
     {
         // Each `yield return 0` waits one frame. Config data must finish loading before the prefab
         // checks.

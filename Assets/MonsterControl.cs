@@ -200,7 +200,7 @@ public class MonsterControl : MonoBehaviour
         StartCoroutine("MoveSmallDis");
     }
     /// <summary>
-    /// isAtk is set first so CheckIsAttack and OnTrger stop reacting during the lunge. The monster
+    /// isAtk is set first so CheckIsAttack and OnTrigger stop reacting during the lunge. The monster
     /// drifts toward the player's x for 0.5 s of unpaused time, then snaps back to its starting x.
     /// </summary>
     private IEnumerator MoveSmallDis()
@@ -208,7 +208,7 @@ public class MonsterControl : MonoBehaviour
         isAtk = true;
 
         float time = 0.5f;
-        float temp = transform.position.x;
+        float startX = transform.position.x;
         Vector3 moveDir = transform.position;
 
         while (time > 0)
@@ -235,7 +235,7 @@ public class MonsterControl : MonoBehaviour
         {
             StartCoroutine("AttackSuccess");
         }
-        transform.position = new Vector3(temp, transform.position.y, transform.position.z);
+        transform.position = new Vector3(startX, transform.position.y, transform.position.z);
     }
 
 
@@ -387,7 +387,7 @@ public class MonsterControl : MonoBehaviour
     /// energy left spends one energy to hit it. Otherwise the player loses one life and the monster
     /// stops attacking.
     /// </summary>
-    public void OnTrger(int direction)
+    public void OnTrigger(int direction)
     {
         if (monsterHP > 0 && !isAtk)
         {

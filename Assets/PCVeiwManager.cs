@@ -39,8 +39,7 @@ public class PCVeiwManager : MonoBehaviour
     {
         for (int i = 0; i < transform.childCount; ++i)
         {
-            GameObject ddd = transform.GetChild(i).gameObject;
-            Destroy(ddd);
+            Destroy(transform.GetChild(i).gameObject);
         }
     }
 

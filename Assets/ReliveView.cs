@@ -15,20 +15,20 @@ public class ReliveView : MonoBehaviour
 
     IEnumerator CancelRelive()
     {
-        Image ima = transform.Find("noticeBorder/rebornBar/countdownBarBg/progressBar").GetComponent<Image>();
+        Image progressBar = transform.Find("noticeBorder/rebornBar/countdownBarBg/progressBar").GetComponent<Image>();
         Text text = transform.Find("noticeBorder/rebornBar/countdownBarBg/sencondText").GetComponent<Text>();
         float m_time = ((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule", GameRuleType.RELIVE_TIME)).ruleValue;
         float allTime = m_time;
         yield return null;
         while(m_time >0)
         {
-            ima.fillAmount = m_time / allTime;
+            progressBar.fillAmount = m_time / allTime;
             text.text = m_time + "";
             m_time--;
             yield return new WaitForSeconds(1.0f);
         }
         yield return null;
-        QiutGame();
+        QuitGame();
         OnDestroyView();
         PCVeiwManager.instance.isStartGame = false;
     }
@@ -46,7 +46,7 @@ public class ReliveView : MonoBehaviour
         }
     }
 
-    void QiutGame()
+    void QuitGame()
     {
         AllPlayerDataHandleScript.instance.EnterPortalSetData();
         if (AllPlayerDataHandleScript.instance.playerData.nowScore > AllPlayerDataHandleScript.instance.playerData.maxScore)
@@ -71,8 +71,8 @@ public class ReliveView : MonoBehaviour
         }
         else
         {
-            int dddd = AllPlayerDataHandleScript.instance.playerData.maxScore - AllPlayerDataHandleScript.instance.playerData.nowScore;
-            transform.FindChild("noticeBorder/rebornBar/taskText").gameObject.GetComponent<Text>().text = "还差 " + dddd + "分创造新纪录";
+            int scoreGap = AllPlayerDataHandleScript.instance.playerData.maxScore - AllPlayerDataHandleScript.instance.playerData.nowScore;
+            transform.FindChild("noticeBorder/rebornBar/taskText").gameObject.GetComponent<Text>().text = "还差 " + scoreGap + "分创造新纪录";
         }
         transform.FindChild("noticeBorder/rebornBar/btnReborn/numText").GetComponent<Text>().text = coin.ToString();
         transform.FindChild("noticeBorder/rebornBar/countdownBarBg/sourceBg/numText").GetComponent<Text>().text = AllPlayerDataHandleScript.instance.playerData.gold + "";

@@ -163,14 +163,14 @@ public class RewardAndCost : MonoBehaviour
     /// </summary>
     public static GameSources GetGameSources(int id)
     {
-        System.Object temp = AllConfDataHandleScript.instance.GetDicitonaryData("GameSources", id);
-        if(temp==null)
+        System.Object row = AllConfDataHandleScript.instance.GetDicitonaryData("GameSources", id);
+        if(row==null)
         {
             return null;
         }
         else
         {
-            return temp as GameSources;
+            return row as GameSources;
         }
     }
     /// <summary>
@@ -181,17 +181,17 @@ public class RewardAndCost : MonoBehaviour
     {
         JsonData jd = JsonMapper.ToObject(rewardStr_json);
 
-        List<GameSources> text = new List<GameSources>();
+        List<GameSources> sources = new List<GameSources>();
 
         GameSources gameSources = GetGameSources((int)jd["type"]);
         if (gameSources != null)
         {
-            text.Add(gameSources);
+            sources.Add(gameSources);
         }
 
-        if(text.Count>0)
+        if(sources.Count>0)
         {
-            return text;
+            return sources;
         }
         return null;
     }

@@ -33,14 +33,14 @@ public class RotationWithDrag : MonoBehaviour
     /// </summary>
     public void OnDrag(GameObject go, object obj)
     {
-        PointerEventData ad = obj as PointerEventData;
-        if (ad.delta.x > 0)
+        PointerEventData eventData = obj as PointerEventData;
+        if (eventData.delta.x > 0)
         {
             offset = Quaternion.Euler(rotationsPerSecond * Mathf.Rad2Deg * Mathf.PI * -2f * Time.deltaTime);
             if (target != null)
                 target.rotation = target.rotation * offset;
         }
-        else if (ad.delta.x < 0)
+        else if (eventData.delta.x < 0)
         {
             offset = Quaternion.Euler(rotationsPerSecond * Mathf.Rad2Deg * Mathf.PI * 2f * Time.deltaTime);
             if (target != null)

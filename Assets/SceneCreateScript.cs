@@ -29,8 +29,8 @@ public class SceneCreateScript : MonoBehaviour {
 	public Vector3 clonePos;    //未显示的位置信息
 	private Vector3 UnshowPos=new Vector3(1000f,1000f,0f);    //未显示的位置信息
 
-	private float gr;
-	private float gr2;      //<
+	private float loadRoadDistance;
+	private float loadAgainDistance;      //<
 	public Vector3 setSceneDistance;
 	public Vector3 lastSceneObjPos;
 	private float portal_y;
@@ -39,7 +39,7 @@ public class SceneCreateScript : MonoBehaviour {
 	private bool isFirst=true;
 
 	public int nowLevel;
-	private int obj = 1;
+	private int nextObsIndex = 1;
 
 	#region 装备，宠物,武器
 	public Dictionary<string,List<GameObject>> equipmentObjDic=new Dictionary<string, List<GameObject>>();
@@ -51,7 +51,7 @@ public class SceneCreateScript : MonoBehaviour {
 	//撞击效果物体列表
 	public Dictionary<int,GameObject> equipEffect=new Dictionary<int, GameObject>();
 	#endregion
-	public float roadLenght{get;private set;}
+	public float roadLength{get;private set;}
 
 	public void Awake()
 	{
@@ -59,7 +59,7 @@ public class SceneCreateScript : MonoBehaviour {
 	}
 	void Start () {
 		clonePos = new Vector3(-1000, -1000, -1000);
-		obj = 1;
+		nextObsIndex = 1;
 		isFirst=true;
 		reScene=0;
 		AllConfDataHandleScript.instance.InitData();
@@ -74,8 +74,8 @@ public class SceneCreateScript : MonoBehaviour {
 		InsData ();
 	}
 	void InsData(){
-		gr = ((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule",GameRuleType.LOAD_ROAD_DIS)).ruleValue;
-		gr2 = ((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule",GameRuleType.LOAD_AGAIN_DIS)).ruleValue;
+		loadRoadDistance = ((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule",GameRuleType.LOAD_ROAD_DIS)).ruleValue;
+		loadAgainDistance = ((GameRule)AllConfDataHandleScript.instance.GetDicitonaryData("GameRule",GameRuleType.LOAD_AGAIN_DIS)).ruleValue;
 		if(AllPlayerDataHandleScript.instance.playerData.newbieGuide){
 			gameProgress = 1;
 		}
@@ -161,8 +161,8 @@ public class SceneCreateScript : MonoBehaviour {
 
 		whichRoad=AllConfDataHandleScript.instance.GetDicitonaryDataList("PveScene","hardLevel",gameProgress).Count;
 		PveScene pS = (PveScene)AllConfDataHandleScript.instance.GetDicitonaryData("PveScene",gameProgress);
-		string name = pS.name.Substring (pS.name.Length - 1,1);
-		int span = int.Parse (name);
+		string lastDigit = pS.name.Substring (pS.name.Length - 1,1);
+		int obsSceneId = int.Parse (lastDigit);
 		if(AllPlayerDataHandleScript.instance.playerData.newbieGuide){
 			nowLevel = pS.hardLevel;
 		}
@@ -170,31 +170,31 @@ public class SceneCreateScript : MonoBehaviour {
 			nowLevel = 1;
 		}
 		theScenePart.AddRange((List<TheScenePart>)AllConfDataHandleScript.instance.GetDicitonaryData("TheScenePart",gameProgress));
-		roadLenght=theScenePart[theScenePart.Count-1].posititon.z;
+		roadLength=theScenePart[theScenePart.Count-1].posititon.z;
 
 		theObsPart.Clear ();
-		List<object> list = AllConfDataHandleScript.instance.GetDicitonaryDataList("PveSceneObs","pveSceneId",span);
+		List<object> list = AllConfDataHandleScript.instance.GetDicitonaryDataList("PveSceneObs","pveSceneId",obsSceneId);
 		List<PveSceneObs> cur = null;
 		if (list.Count != 0) {
 			cur = new List<PveSceneObs>();
-			PveSceneObs aaa = null;
+			PveSceneObs sceneObs = null;
 			for(int i=0;i<list.Count;i++){
-				aaa = (PveSceneObs)AllConfDataHandleScript.Clone<object>(list[i] );
-				if(AllPlayerDataHandleScript.instance.playerData.level>= aaa.minLevel && AllPlayerDataHandleScript.instance.playerData.level <= aaa.maxLevel){
-					cur.Add(aaa);		
+				sceneObs = (PveSceneObs)AllConfDataHandleScript.Clone<object>(list[i] );
+				if(AllPlayerDataHandleScript.instance.playerData.level>= sceneObs.minLevel && AllPlayerDataHandleScript.instance.playerData.level <= sceneObs.maxLevel){
+					cur.Add(sceneObs);		
 				}
-				aaa = null;
+				sceneObs = null;
 			}
 			list=null;
-			if(obj == 0){
-				obj = 1;
+			if(nextObsIndex == 0){
+				nextObsIndex = 1;
 			}
 			else{
-				obj = 0;
+				nextObsIndex = 0;
 			}
 			int count = cur.Count;
 			if(count != 0){
-				whichObs = count == 1?cur[0].id:cur[obj].id;
+				whichObs = count == 1?cur[0].id:cur[nextObsIndex].id;
 				theObsPart.AddRange(AllConfDataHandleScript.instance.GetDicitonaryData("TheObsPart",whichObs)as List<TheScenePart>);
 			}
 			cur = null;
@@ -220,13 +220,13 @@ public class SceneCreateScript : MonoBehaviour {
 			if(isObs){
 				isstra=true;
 			}
-			if(partList[m_num].posititon.z+setSceneDistance.z-Controller.instance.transform.position.z>gr){
+			if(partList[m_num].posititon.z+setSceneDistance.z-Controller.instance.transform.position.z>loadRoadDistance){
 				break;
 			}
 			if(dicObj.ContainsKey(partList[m_num].name)){
 				bool m_have=false;
 				for(int i=0;i<dicObj[partList[m_num].name].Count;i++){
-					if(dicObj[partList[m_num].name][i].transform.position.z< Controller.instance.transform.position.z - gr2){
+					if(dicObj[partList[m_num].name][i].transform.position.z< Controller.instance.transform.position.z - loadAgainDistance){
 						dicObj[partList[m_num].name][i].transform.localEulerAngles=partList[m_num].rotation;
 						dicObj[partList[m_num].name][i].transform.position=partList[m_num].posititon+setSceneDistance;
 						dicObj[partList[m_num].name][i].transform.localScale=partList[m_num].scale;

@@ -62,8 +62,8 @@ public class UpdateType{
 	public const int ENTER_PORTAL=11000008;
 	public const int OUT_PORTAL=11000009;
 	
-	public const int ADD_DOB=11000010;
-	public const int CANCEL_DOB=11000011;
+	public const int ADD_DOUBLE=11000010;
+	public const int CANCEL_DOUBLE=11000011;
 	
 	public const int BATTLE_RIGHT_LADDER=11000012;
 	public const int ISADDSCO = 11000013;

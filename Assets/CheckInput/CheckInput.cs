@@ -31,8 +31,8 @@ public class TZ_CheckInput : MonoBehaviour
 
 	private bool effectiveInput = false;
 
-	private Vector2 tmp2;
-	private Vector2 tmp_touch;
+	private Vector2 mousePosition;
+	private Vector2 touchPosition;
 
 
 	void Awake()
@@ -82,11 +82,11 @@ public class TZ_CheckInput : MonoBehaviour
 			}
 			else if(Input.touchCount == 1)
 			{
-				tmp_touch = new Vector2(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y);
+				touchPosition = new Vector2(Input.GetTouch(0).position.x, Input.GetTouch(0).position.y);
 
 				if (Input.GetTouch(0).phase == TouchPhase.Began)
 				{
-					lastfingerposition = tmp_touch;
+					lastfingerposition = touchPosition;
 
 				}
 				else if(Input.GetTouch(0).phase == TouchPhase.Stationary)
@@ -95,11 +95,11 @@ public class TZ_CheckInput : MonoBehaviour
 				}
 				else if(Input.GetTouch(0).phase == TouchPhase.Moved)
 				{
-					if (Vector2.Distance(tmp_touch, lastfingerposition) >  minSeperation)
+					if (Vector2.Distance(touchPosition, lastfingerposition) >  minSeperation)
 					{
-						CheckTouchDirection(tmp_touch, lastfingerposition);
+						CheckTouchDirection(touchPosition, lastfingerposition);
 						
-						lastfingerposition = tmp_touch;
+						lastfingerposition = touchPosition;
 					}
 
 
@@ -126,18 +126,18 @@ public class TZ_CheckInput : MonoBehaviour
 		{
 			if(Input.GetMouseButtonDown(0))
 			{
-				tmp2 = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-				lastfingerposition = tmp2;
+				mousePosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+				lastfingerposition = mousePosition;
 			}
 			if(Input.GetMouseButton(0))
 			{
 			
-				tmp2 = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
-				if (Vector2.Distance(tmp2, lastfingerposition) >  minSeperation)
+				mousePosition = new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+				if (Vector2.Distance(mousePosition, lastfingerposition) >  minSeperation)
 				{
-					CheckTouchDirection(tmp2, lastfingerposition);
+					CheckTouchDirection(mousePosition, lastfingerposition);
 					
-					lastfingerposition = tmp2;
+					lastfingerposition = mousePosition;
 				}
 				
 			}
@@ -160,37 +160,37 @@ public class TZ_CheckInput : MonoBehaviour
 		
 		Vector3 calcDelta = current-last;
 		
-		float max1 = 0;
+		float maxDot = 0;
 
 		//Up
-		float tmp = Vector3.Dot(calcDelta, Vector3.up);
-		if(tmp > max1)
+		float dot = Vector3.Dot(calcDelta, Vector3.up);
+		if(dot > maxDot)
 		{
-			max1 = tmp;
+			maxDot = dot;
             current_direction = InputDriction.Up;
 		}
 
 		//Down
-		tmp = Vector3.Dot(calcDelta, Vector3.down);
-		if(tmp > max1)
+		dot = Vector3.Dot(calcDelta, Vector3.down);
+		if(dot > maxDot)
 		{
-			max1 = tmp;
+			maxDot = dot;
             current_direction = InputDriction.Down;
 		}
 		
 		//Left
-		tmp = Vector3.Dot(calcDelta, Vector3.left);
-		if(tmp > max1)
+		dot = Vector3.Dot(calcDelta, Vector3.left);
+		if(dot > maxDot)
 		{
-			max1 = tmp;
+			maxDot = dot;
             current_direction = InputDriction.Left;
 		}
 		
 		//Right
-		tmp = Vector3.Dot(calcDelta, Vector3.right);
-		if(tmp > max1)
+		dot = Vector3.Dot(calcDelta, Vector3.right);
+		if(dot > maxDot)
 		{
-			max1 = tmp;
+			maxDot = dot;
             current_direction = InputDriction.Right;
 			
 		}
