@@ -67,7 +67,7 @@ public class AllConfDataHandleScript : MonoBehaviour {
 	}
 
 	private void LoadConfig<T>(ref T t, byte[] data){
-		data = data = ConfigurationUtility.AESDecrypt(data, ConfigurationUtility.ivByte, dataKey);
+		data = ConfigurationUtility.AESDecrypt(data, ConfigurationUtility.ivByte, dataKey);
 		ConfigurationUtility.MsgUnpack(ref t, data);
 	}
 
@@ -174,7 +174,6 @@ public class AllConfDataHandleScript : MonoBehaviour {
 		object getObj = null;
 
 		if(allConfDictionary.ContainsKey(dictionaryName) && allConfDictionary[dictionaryName].ContainsKey(key)){
-			getObj = new object();
 			getObj = allConfDictionary[dictionaryName][key];
 		}
 
@@ -271,7 +270,7 @@ public class AllConfDataHandleScript : MonoBehaviour {
 		string rootNodeName = className;
 
 		XmlDocument doc = new XmlDocument();
-		doc.LoadXml(xmlTextAsset[className].text.ToString().Trim());
+		doc.LoadXml(xmlTextAsset[className].text.Trim());
 		XmlNode root = doc.SelectSingleNode(rootNodeName);
 		XmlNodeList nodeList = root.ChildNodes;
 
@@ -284,7 +283,6 @@ public class AllConfDataHandleScript : MonoBehaviour {
 		XmlElement store = null;
 		XmlElement newNode = null;
 		for(int i = 0; i < nodeList.Count; i++){
-			newOb = new object();
 			newOb = t.Assembly.CreateInstance(t.Name);
 
 			store = (XmlElement)nodeList[i];

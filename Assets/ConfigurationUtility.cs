@@ -25,8 +25,6 @@ public class ConfigurationUtility
     {
         var aesAlg = System.Security.Cryptography.Rijndael.Create();  //实例化一个 辅助类
 
-        byte[] inputByteArray = inputdata; //将传过来的加密数据转为byte[]数据
-
         //设置运算的带密的key
         aesAlg.Key = System.Text.Encoding.UTF8.GetBytes(strKey.Substring(0, 16));
         aesAlg.IV = ivbyte;
@@ -35,7 +33,7 @@ public class ConfigurationUtility
         {
             using (var cryptoStream = new System.Security.Cryptography.CryptoStream(memoryStream, aesAlg.CreateEncryptor(), System.Security.Cryptography.CryptoStreamMode.Write))
             {
-                cryptoStream.Write(inputByteArray, 0, inputByteArray.Length);
+                cryptoStream.Write(inputdata, 0, inputdata.Length);
                 // FlushFinalBlock must run before ToArray so the padded last block is included.
                 // The output is the input rounded up to the next multiple of 16, so 4 bytes become
                 // 16.
@@ -96,10 +94,8 @@ public class ConfigurationUtility
     /// </summary>
     public static int ByteToInt(byte[] b)
     {
-        int num = 0;
         b = AESDecrypt(b, ivByte, AllConfDataHandleScript.dataKey);
-        num = BitConverter.ToInt32(b, 0);
-        return num;
+        return BitConverter.ToInt32(b, 0);
     }
 
     /// <summary>
@@ -134,10 +130,7 @@ public class ConfigurationUtility
     /// <returns></returns>
     public static string GetLogicAssetBundlePath(bool isWWWLoad = true)
     {
-        string path = string.Empty;
-
-        path = Application.streamingAssetsPath + "/";
-        return path;
+        return Application.streamingAssetsPath + "/";
     }
 
     public static string GetConfigPath()

@@ -164,23 +164,23 @@ public class Controller : MonoBehaviour
 		effFire = new List<GameObject>();
 		golds = new List<GameObject>();
 
-		GameObject bulletInfo = Resources.Load<GameObject>("Prefab/Effect/Panda/effect_player01Atk01") as GameObject;
-		GameObject effInfo = Resources.Load<GameObject>("Prefab/Effect/Panda/ef_gongneng_jinbi") as GameObject;
-		GameObject effFireInfo = Resources.Load<GameObject>("Prefab/Effect/Panda/effect_itemFire") as GameObject;
-		GameObject goldsInfo = Resources.Load<GameObject>("Prefab/Obs_Prop_Monster/prop_goldbag") as GameObject;
+		GameObject bulletInfo = Resources.Load<GameObject>("Prefab/Effect/Panda/effect_player01Atk01");
+		GameObject effInfo = Resources.Load<GameObject>("Prefab/Effect/Panda/ef_gongneng_jinbi");
+		GameObject effFireInfo = Resources.Load<GameObject>("Prefab/Effect/Panda/effect_itemFire");
+		GameObject goldsInfo = Resources.Load<GameObject>("Prefab/Obs_Prop_Monster/prop_goldbag");
 		for(int i = 0; i < 5; i++)
 		{
-			effFire.Add(Instantiate(effFireInfo) as GameObject);
-			golds.Add(Instantiate(goldsInfo) as GameObject);
+			effFire.Add(Instantiate(effFireInfo));
+			golds.Add(Instantiate(goldsInfo));
 			effFire[i].transform.SetParent(transform.parent.FindChild("TempGameObj"));
 			golds[i].transform.SetParent(transform.parent.FindChild("TempGameObj"));
 			effFire[i].transform.position = new Vector3(0, -1000, 100);
 			golds[i].transform.position = new Vector3(0, -1000, 100);
-			bullet[i] = Instantiate(bulletInfo) as GameObject;
+			bullet[i] = Instantiate(bulletInfo);
 			bullet[i].transform.SetParent(transform.parent.FindChild("TempGameObj"));
 			bullet[i].transform.position = new Vector3(0, -1000, 100);
 			bulletControl[i] = bullet[i].GetComponent<BulletControl>();
-			eff[i] = Instantiate(effInfo) as GameObject;
+			eff[i] = Instantiate(effInfo);
 			eff[i].transform.position = new Vector3(0,-1000,100);
 			eff[i].name = "eff" + i;
 			eff[i].SetActive(false);
@@ -1012,7 +1012,7 @@ public class Controller : MonoBehaviour
 					}
 					else
 					{
-						GameObject effF = Instantiate(effFire[0]) as GameObject;
+						GameObject effF = Instantiate(effFire[0]);
 						effF.transform.SetParent(transform.parent.FindChild("TempGameObj"));
 						effF.transform.position = monsters[i].transform.position;
 						effFire.Add(effF);
@@ -1030,7 +1030,7 @@ public class Controller : MonoBehaviour
 					}
 					else
 					{
-						GameObject effF = Instantiate(effFire[0]) as GameObject;
+						GameObject effF = Instantiate(effFire[0]);
 						effF.transform.SetParent(transform.parent);
 						effF.transform.position = new Vector3(flyMonsters[i].transform.position.x,flyMonsters[i].transform.position.y-3,flyMonsters[i].transform.position.z);
 						effFire.Add(effF);
@@ -1100,12 +1100,12 @@ public class Controller : MonoBehaviour
 						}
 						else
 						{
-							GameObject gold = Instantiate(golds[0]) as GameObject;
+							GameObject gold = Instantiate(golds[0]);
 							gold.transform.SetParent(transform.parent.FindChild("TempGameObj"));
 							gold.transform.position = monsters[i].transform.position;
 							golds.Add(gold);
 						}
-						GameObject eff = Instantiate(Resources.Load<GameObject>("Prefab/Effect/Effect_lightCombo/guangshu"))as GameObject;
+						GameObject eff = Instantiate(Resources.Load<GameObject>("Prefab/Effect/Effect_lightCombo/guangshu"));
 						eff.transform.SetParent(transform.parent);
 						eff.transform.position = monsters[i].transform.position;
 						Destroy(eff,3);
@@ -1125,13 +1125,13 @@ public class Controller : MonoBehaviour
 						}
 						else
 						{
-							GameObject coin = Instantiate(golds[0]) as GameObject;
+							GameObject coin = Instantiate(golds[0]);
 							coin.transform.SetParent(transform.parent.FindChild("TempGameObj"));
 							coin.transform.position = new Vector3(flyMonsters[i].transform.position.x,flyMonsters[i].transform.position.y-2 , flyMonsters[i].transform.position.z);
 							golds.Add(coin);
 						}
 
-						GameObject eff = Instantiate(Resources.Load<GameObject>("Prefab/Effect/Effect_lightCombo/guangshu"))as GameObject;
+						GameObject eff = Instantiate(Resources.Load<GameObject>("Prefab/Effect/Effect_lightCombo/guangshu"));
 						eff.transform.SetParent(transform.parent);
 						eff.transform.position = flyMonsters[i].transform.position;
 						Destroy(eff,3);

@@ -46,22 +46,16 @@ public class ResLoadManager {
 	}
 	public Texture LoadTexture(string url)
 	{
-		Texture img = null;
-		img = Resources.Load (url) as Texture;
-		return img;
+		return Resources.Load (url) as Texture;
 	}
 	public Sprite LoadHeadIcon(string head)
 	{
-		string path = HEAD_ICON + head;
-		Sprite sp = LoadSprite (path);
-		return sp;
+		return LoadSprite (HEAD_ICON + head);
 	}
 	Sprite LoadSprite(string url){
-		Sprite sp = null;
 		if (!spDic.ContainsKey (url) || spDic[url]==null) {
 			spDic [url] = Resources.Load<Sprite> (url);
 		}
-		sp = spDic [url];
-		return sp;
+		return spDic [url];
 	}
 }

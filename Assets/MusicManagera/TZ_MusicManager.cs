@@ -145,7 +145,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + soundID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = globalSoundVolume;
@@ -175,7 +175,7 @@ namespace MusicManagera
             }
 
             AudioSourceObj.loop = loop;
-            AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+            AudioSource temp = Instantiate(AudioSourceObj);
             temp.gameObject.name = "AudioObj:" + soundID;
             temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
             if (IsMusicClose)
@@ -213,7 +213,7 @@ namespace MusicManagera
             }
 
             AudioSourceObj.loop = loop;
-            AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+            AudioSource temp = Instantiate(AudioSourceObj);
             temp.gameObject.name = "AudioObj:" + soundID;
             temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
             if (IsMusicClose)
@@ -277,7 +277,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + soundID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
@@ -320,7 +320,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + soundID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
@@ -356,7 +356,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + soundID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -406,7 +406,7 @@ namespace MusicManagera
                     }
 
                     AudioSourceObj.loop = loop;
-                    AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                    AudioSource temp = Instantiate(AudioSourceObj);
                     temp.gameObject.name = "AudioObj:" + soundID;
                     temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                     temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -452,7 +452,7 @@ namespace MusicManagera
                     }
 
                     AudioSourceObj.loop = loop;
-                    AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                    AudioSource temp = Instantiate(AudioSourceObj);
                     temp.gameObject.name = "AudioObj:" + soundID;
                     temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                     temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -494,7 +494,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -535,7 +535,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
@@ -573,7 +573,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -610,7 +610,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isDesLoadSence = destoryonloadsence;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
@@ -657,7 +657,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -708,7 +708,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -755,7 +755,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
@@ -802,7 +802,7 @@ namespace MusicManagera
                 }
 
                 AudioSourceObj.loop = loop;
-                AudioSource temp = Instantiate(AudioSourceObj) as AudioSource;
+                AudioSource temp = Instantiate(AudioSourceObj);
                 temp.gameObject.name = "AudioObj:" + appearaudioID;
                 temp.GetComponent<TZ_AudioSourceObj>().isPlayOnece = !loop;
                 temp.GetComponent<AudioSource>().volume = IsSoundClose ? 0 : globalSoundVolume;
