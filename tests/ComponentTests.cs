@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 16, 24, 25: TZ_CheckInput and the components the game drops on objects.
+// TZ_CheckInput and the components the game drops on objects.
 public class ComponentTests
 {
 	// Reads TZ_CheckInput once a frame, as the host's Update does.

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using Game = Example.Game;
 
-/// <summary>Jobs 1, 2, 3, 9, 10 and 11, through the example's scenes.</summary>
+/// <summary>Start, menu, running, death and relive, saving and the debug keys, through the example's scenes.</summary>
 public class GameTests
 {
 	static GameObject View(string name) { return PCVeiwManager.instance.viewList[name]; }

@@ -8,7 +8,7 @@ using Xunit;
 using Game = Example.Game;
 using State = AnimatorManager.AnimatorState;
 
-/// <summary>Jobs 4 to 8 along road 2 (the first road) and the portal to road 3, through the example's scenes.</summary>
+/// <summary>Wall runs, road streaming, pickups, hazards and monsters along road 2 (the first road) and the portal to road 3, through the example's scenes.</summary>
 public class GameplayTests
 {
 	static Controller P { get { return Controller.instance; } }

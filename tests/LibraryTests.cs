@@ -11,7 +11,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Jobs 14 and 17 to 23: the library parts and public calls of 003_MsgPack, through the first commit's classes.
+// The library parts and public calls of the game, through its own classes.
 public class LibraryTests
 {
 	class Host : MonoBehaviour { }
@@ -29,7 +29,6 @@ public class LibraryTests
 		return XDocument.Load(Path.Combine(Application.dataPath, "Resources", "Xml", table + ".xml")).Root.Elements().ToList();
 	}
 
-	// Job 14.
 	[Fact]
 	public void CrcTest_LogsDeviceIdAndItsCrc32()
 	{
@@ -47,7 +46,7 @@ public class LibraryTests
 		Assert.Equal(new[] { id, crc.ToString() }, log);
 	}
 
-	// Job 17. The output is padded to whole blocks; 17 bytes came back as 16 before the read-until-0 mend.
+	// The output is padded to whole blocks; all 17 bytes of a 17-byte input come back.
 	[Theory]
 	[InlineData(4)]
 	[InlineData(16)]
@@ -142,7 +141,7 @@ public class LibraryTests
 		Assert.Equal(new[] { 1, 2 }, ok);
 	}
 
-	// Job 18. Numbers come back boxed by their encoded width (the packer writes the smallest form).
+	// Numbers come back boxed by their encoded width (the packer writes the smallest form).
 	[Fact]
 	public void BoxingPacker_PacksAndUnpacksBoxedValuesArraysAndMaps()
 	{
@@ -177,7 +176,6 @@ public class LibraryTests
 		Assert.Throws<FormatException>(() => bp.Unpack(new byte[] { 0x92, 1 }));
 	}
 
-	// Job 19.
 	[Fact]
 	public void EncryptionSBox_SwithTableNeeds128BytesAndEDcrptMapsThroughTheTable()
 	{
@@ -208,7 +206,7 @@ public class LibraryTests
 		Assert.Equal(new byte[] { 0x3b, 0x03 }, buff);
 	}
 
-	// Job 20 and GetGameSources (job 21): the tables the booted game loaded.
+	// GetDicitonaryData* and GetGameSources: the tables the booted game loaded.
 	[Fact]
 	public void ConfTables_DataCountFilteredListsCloneAndGameSources()
 	{
@@ -251,7 +249,7 @@ public class LibraryTests
 		Assert.Null(RewardAndCost.GetGameSources("{\"type\":9999,\"count\":5}"));
 	}
 
-	// Job 21: each type adds to its own stock, once.
+	// Reward: each type adds to its own stock, once.
 	[Theory]
 	[InlineData(1, "gold")]
 	[InlineData(2, "gostJade")]
@@ -282,7 +280,7 @@ public class LibraryTests
 		Assert.ThrowsAny<Exception>(() => new Reward("{\"count\":1}"));
 	}
 
-	// Job 21 and GameManager.OpenAlert (job 22): a shortfall with alert sets the type's code and shows Relive.
+	// CheckEnough and GameManager.OpenAlert: a shortfall with alert sets the type's code and shows Relive.
 	[Fact]
 	public void CheckEnough_AlertCodesPerType()
 	{
@@ -318,7 +316,7 @@ public class LibraryTests
 		Assert.True(relive.activeSelf);
 	}
 
-	// Job 22. Values compare as strings.
+	// ListSort: values compare as strings.
 	[Fact]
 	public void ListSort_AscDescByPropertyAndOtherRulesLeaveTheList()
 	{
@@ -368,7 +366,6 @@ public class LibraryTests
 		Assert.Equal("", gm.focusGround);
 	}
 
-	// Job 23.
 	[Fact]
 	public void ResLoadManager_DownloadedImageFirstThenCachedResource()
 	{

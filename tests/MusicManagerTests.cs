@@ -4,7 +4,7 @@ using MusicManagera;
 using UnityEngine;
 using Xunit;
 
-// Job 15: TZ_MusicManager hosted as another program would host it (not the whole game).
+// TZ_MusicManager hosted as another program would host it (not the whole game).
 public class MusicManagerTests
 {
 	// The manager's lists are static and outlive the scene, as in Unity: a host starting over drops the

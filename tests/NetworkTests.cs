@@ -11,7 +11,7 @@ using Rtools;
 using UnityEngine;
 using Xunit;
 
-// Jobs 12 and 13 against listeners on loopback made here (not the stand-in program).
+// The game server connection and HTTP, against listeners on loopback made here (not the stand-in program).
 public class NetworkTests : IDisposable
 {
 	readonly ConcurrentQueue<string> log = new ConcurrentQueue<string>();
