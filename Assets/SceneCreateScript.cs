@@ -34,7 +34,7 @@ public class SceneCreateScript : MonoBehaviour {
 	public Vector3 setSceneDistance;
 	public Vector3 lastSceneObjPos;
 	private float portal_y;
-	private bool isstra=false;
+	private bool isStarted=false;
 	public int reScene;
 	private bool isFirst=true;
 
@@ -154,7 +154,7 @@ public class SceneCreateScript : MonoBehaviour {
 	
 	//New level road
 	void NewRoad(){
-		isstra=false;
+		isStarted=false;
 		gameProgress++;
 		
 		theScenePart.Clear();
@@ -215,10 +215,10 @@ public class SceneCreateScript : MonoBehaviour {
 	IEnumerator SetPosition(bool isObs){
 		Dictionary<string,List<GameObject>> dicObj=isObs?obsAndPropObj:scenePartObj;
 		List<TheScenePart> partList=isObs?theObsPart:theScenePart;
-		int m_num=isstra?1:0;
+		int m_num=isStarted?1:0;
 		while(m_num<partList.Count){
 			if(isObs){
-				isstra=true;
+				isStarted=true;
 			}
 			if(partList[m_num].posititon.z+setSceneDistance.z-Controller.instance.transform.position.z>loadRoadDistance){
 				break;
@@ -306,7 +306,7 @@ public class SceneCreateScript : MonoBehaviour {
 
 	//当死亡，需要重新设置
 	public void Reset(){
-		isstra=false;
+		isStarted=false;
 		nowLevel = 0;
 		setSceneDistance=Vector3.zero;
 		lastSceneObjPos=Vector3.zero;
